@@ -1,0 +1,100 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Web;
+using System.Web.UI.WebControls;
+using System.IO;
+using System.Net;
+
+ public class VoteHelper
+ {
+     public static bool EnableWebMgrFile()
+     {
+         DataTable xm = Helper.ReadConfigXml("~/app_data/tool.xml");
+
+         string enable = Helper.ReadConfigValue(xm,"enableWebMgrFile").ToString();
+
+         if (enable == "0") return false;
+         else return true;
+     }
+
+     public static bool EnableWebMgrDatabase()
+     {
+         DataTable xm = Helper.ReadConfigXml("~/app_data/tool.xml");
+
+         string enable = Helper.ReadConfigValue(xm, "enableWebMgrDatabase").ToString();
+
+         if (enable == "0") return false;
+         else return true;
+     }
+
+     public static bool EnableResetPassword()
+     {
+         DataTable xm = Helper.ReadConfigXml("~/app_data/tool.xml");
+
+         string enable = Helper.ReadConfigValue(xm, "enableResetPassword").ToString();
+
+         if (enable == "0") return false;
+         else return true;
+     }
+
+
+     public static void SetPopDept(Literal lb_dept)  
+     {
+         DataSet ds = DBHelper.Instance.ExeDataSet(" select catname from users_dept order by orderid asc");
+
+         foreach (DataRow dr in ds.Tables[0].Rows)
+         {
+             lb_dept.Text = lb_dept.Text + "    <li><a href=# rel=" + dr["catname"] + ">" + dr["catname"] + "</a></li>";
+         }
+     }
+
+
+    /// <summary>
+    /// 得到远程数据流信息
+    /// </summary>
+    /// <param name="url"></param>
+    /// <returns></returns>
+    public static System.IO.Stream GetResponseStream(string url)
+    {
+        Stream streamResponse = null;
+
+        DataTable xm = Helper.ReadConfigXml("~/app_data/proxy.xml");
+
+        //读取配置文件proxy.xml看看是否启用代理
+        Boolean enable = Helper.ReadConfigValue(xm, "isuseproxy").ToString() == "1" ? true : false;
+        //从配置中读取IP地址
+        string IP = Helper.ReadConfigValue(xm, "ip").ToString();
+        //从文件中读取端口
+        int Port = int.Parse(Helper.ReadConfigValue(xm, "port").ToString());
+        string ProxyUserName = Helper.ReadConfigValue(xm, "proxyusername").ToString();
+        string ProxyPassword = Helper.ReadConfigValue(xm, "proxypassword").ToString();
+
+
+        if (enable)
+        {
+            WebRequest.DefaultWebProxy = new WebProxy(IP, Port)
+            {
+                Credentials = new NetworkCredential(ProxyUserName, ProxyPassword),
+                BypassProxyOnLocal = true
+            };
+            WebRequest request1 = WebRequest.Create(url);
+            request1.Timeout = 60000;
+            HttpWebResponse response1 = (HttpWebResponse)request1.GetResponse();
+            streamResponse = response1.GetResponseStream();
+        }
+        else
+        {
+            //不启用代理
+            WebRequest request1 = WebRequest.Create(url);
+            request1.Credentials = CredentialCache.DefaultCredentials;
+            HttpWebResponse response1 = (HttpWebResponse)request1.GetResponse();
+            streamResponse = response1.GetResponseStream();
+        }
+
+        return streamResponse;
+
+
+
+    }
+}
