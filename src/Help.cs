@@ -10,7 +10,7 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Security.AccessControl;
 using System.Security.Principal;
-public class Help
+public class Helper
 {
     public static string GetFileName(string url)
     {
@@ -440,6 +440,71 @@ public class Help
         // delete every key from cache
         foreach (string key in keys)
             HttpContext.Current.Cache.Remove(key);
+    }
+
+    /// <summary>
+    /// 缓存查询结果：a DataSet kept in HttpContext.Cache under key until the code removes the key
+    /// </summary>
+    public static object GetCache(string key, string sql)
+    {
+        object ds = HttpContext.Current.Cache[key];
+        if (ds == null)
+        {
+            ds = DBHelper.Instance.ExeDataSet(sql);
+            HttpContext.Current.Cache.Insert(key, ds);
+        }
+        return ds;
+    }
+
+    /// <summary>
+    /// 分页绑定：binds the pager's current page of ds to the list
+    /// </summary>
+    public static void PagedList(SiteUtils.CollectionPager pager, Control list, System.Data.DataSet ds)
+    {
+        pager.DataSource = ds.Tables[0].DefaultView;
+        if (list is System.Web.UI.WebControls.Repeater)
+            ((System.Web.UI.WebControls.Repeater)list).DataSource = pager.DataSourcePaged;
+        else
+            ((System.Web.UI.WebControls.BaseDataList)list).DataSource = pager.DataSourcePaged;
+        list.DataBind();
+    }
+
+    public static System.Data.DataTable ReadConfigXml(string virtualPath)
+    {
+        System.Data.DataSet ds = new System.Data.DataSet();
+        ds.ReadXml(HttpContext.Current.Server.MapPath(virtualPath));
+        return ds.Tables[0];
+    }
+
+    public static object ReadConfigValue(System.Data.DataTable table, string key)
+    {
+        foreach (System.Data.DataRow row in table.Rows)
+        {
+            if (row["key"].ToString() == key) return row["value"];
+        }
+        return "";
+    }
+
+    public static string GetCon()
+    {
+        return ConfigurationManager.ConnectionStrings["edoc"].ConnectionString;
+    }
+
+    /// <summary>
+    /// 分页链接：urlPrefix + "currentpage=K"
+    /// </summary>
+    public static string Pagination(int total, int pageSize, int currentPage, string urlPrefix)
+    {
+        int pages = (total + pageSize - 1) / pageSize;
+        System.Text.StringBuilder sb = new System.Text.StringBuilder();
+        for (int page = 1; page <= pages; page++)
+        {
+            if (page == currentPage)
+                sb.Append("<span class=current>" + page + "</span> ");
+            else
+                sb.Append("<a href='" + urlPrefix + "currentpage=" + page + "'>" + page + "</a> ");
+        }
+        return sb.ToString();
     }
 
 }
