@@ -1,0 +1,6 @@
+<%@ Page Language="C#" Inherits="Car._default" %>
+<!DOCTYPE html>
+<html>
+<head><title>EDoc</title></head>
+<body><form id="form1" runat="server"></form></body>
+</html>
