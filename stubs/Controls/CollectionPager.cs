@@ -10,8 +10,8 @@ namespace SiteUtils
 {
     public class CollectionPager : WebControl
     {
-        public int PageSize = 10;
-        public string QueryStringKey = "page";
+        public int PageSize { get; set; } = 10;
+        public string QueryStringKey { get; set; } = "page";
         public IEnumerable DataSource;
         private PagedDataSource _paged;
 
