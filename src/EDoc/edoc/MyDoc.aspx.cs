@@ -32,7 +32,7 @@ namespace edoc.edoc
             switch (t)
             {
                 case "pdf":
-                    strSql = strSql + " and (ext='." + t + "') ";
+                    strSql = strSql + " and (ext='" + t + "') ";
                     break;
                 case "jpg":
                     strSql = strSql + " and (ext in ('jpg','jpeg','png','gif','bpm','tif' ) ) ";
@@ -41,7 +41,7 @@ namespace edoc.edoc
                     strSql = strSql + " and (ext in ('doc','docx','xls','xlsx','ppt','pptx' ) ) ";
                     break;
                 case "dwg":
-                    strSql = strSql + " and (ext='." + t + "') ";
+                    strSql = strSql + " and (ext='" + t + "') ";
                     break;
             }
             DataSet ds = DBHelper.Instance.ExeDataSet(strSql);

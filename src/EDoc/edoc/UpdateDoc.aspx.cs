@@ -104,7 +104,7 @@ namespace edoc.edoc
             System.Data.SqlClient.SqlCommand myCommand = new System.Data.SqlClient.SqlCommand();
 
             myCommand.Connection = myConnection;
-            myCommand.CommandText = " update edoc_docs set filename=@filename, ext=@ext, length=@length,contenttype=@contenttype, size=@size, username=@username, uid=@uid, note=@note where id=@id ";
+            myCommand.CommandText = " update edoc_docs set filename=@filename, ext=@ext, docs=@docs, length=@length,contenttype=@contenttype, size=@size, username=@username, uid=@uid, note=@note where id=@id ";
 
             // 更新参数设置
             System.Data.SqlClient.SqlParameter prmusername = new System.Data.SqlClient.SqlParameter("@username", SqlDbType.NVarChar, 200);

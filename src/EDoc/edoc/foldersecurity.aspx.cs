@@ -40,7 +40,7 @@ namespace edoc.edoc
             }
             if (this.Page.IsPostBack)
             {
-                Cache.Remove("portal_tabsecurity");
+                Cache.Remove("edoc_foldersecurity");
             }
         }
 

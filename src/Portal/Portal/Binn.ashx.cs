@@ -25,11 +25,9 @@ namespace Portal.Portal
             int docId;
             int.TryParse(id, out docId);
 
-            string treeid = DBHelper.Instance.ExeScalar(" select treeid from edoc_docs where id=" + docId).ToString();
-
-           
             if (string.IsNullOrEmpty(table))
             {
+                string treeid = DBHelper.Instance.ExeScalar(" select treeid from edoc_docs where id=" + docId).ToString();
                 PageSecurity ps = new PageSecurity(int.Parse(treeid));
 
                 bool maytreereadnode = ps.MayReadTree;
