@@ -2,7 +2,7 @@
 # Builds EDoc and brings it up on 127.0.0.1 only: PostgreSQL, the SQL Server stand-in (stubs/SqlServer),
 # fastcgi-mono-server4 and nginx, serving the site at http://127.0.0.1:8080/.
 # With --test-copy it also serves, at http://127.0.0.1:8081/, a copy of the web root in which the pages
-# under edoc.master name basic.master (see README: the expiry check).
+# under edoc.master name basic.master (see README: the expiry check). FRESH_DB=1 starts on an empty database.
 set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$PWD
@@ -15,6 +15,8 @@ mkdir -p "$DATA/logs" "$DATA/nginx"
 echo "== build"
 dotnet build src/EDoc.csproj -nologo -v q
 dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q -o "$DATA/sqlserver"
+# Mono's file names are case-sensitive and the code reads ~/app_data/...
+ln -sfn App_Data src/EDoc/app_data
 [ -d src/EDoc/node_modules/layui-layer ] || npm install --prefix src/EDoc --no-audit --no-fund --loglevel=error
 
 echo "== stop what an earlier start left running"
@@ -36,6 +38,7 @@ if ! runuser -u postgres -- "$PG_BIN/pg_ctl" -D "$DATA/pg" status >/dev/null 2>&
   runuser -u postgres -- "$PG_BIN/pg_ctl" -D "$DATA/pg" -l "$DATA/logs/postgres.log" -w \
     -o "-c listen_addresses=127.0.0.1 -p $PG_PORT -c unix_socket_directories=''" start >/dev/null
 fi
+[ "${FRESH_DB:-}" = 1 ] && psql -h 127.0.0.1 -p "$PG_PORT" -U postgres -qc "drop database if exists edoc"
 psql -h 127.0.0.1 -p "$PG_PORT" -U postgres -tAc "select 1 from pg_database where datname='edoc'" | grep -q 1 ||
   psql -h 127.0.0.1 -p "$PG_PORT" -U postgres -qc "create database edoc"
 

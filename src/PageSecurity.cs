@@ -43,8 +43,7 @@ public class PageSecurity
         if (this.IsAuthenticated == false)
         {
             //not authenticated so only readRoles works
-            if (Array.IndexOf(readRoles, "everyone") != -1)
-                this.MayReadTree = true;
+            this.MayReadTree = Array.IndexOf(readRoles, "everyone") != -1;
 
 
             return;

@@ -5,7 +5,7 @@
     function delDoc(id) { if (confirm('删除此文档？')) $.get('ajax/doc_op.aspx', { id: id, t: 'del' }, function () { location.reload(); }); }
 </script>
 <table class="docs"><tr>
-    <td class="tree"><asp:TreeView ID="TreeView1" runat="server" OnPreRender="tvFolders_PreRender" ExpandDepth="0" /></td>
+    <td class="tree"><asp:TreeView ID="TreeView1" runat="server" OnPreRender="tvFolders_PreRender" SelectedNodeStyle-CssClass="selected" ExpandDepth="0" /></td>
     <td class="main">
         <div class="path"><asp:Literal ID="lbl_currentpath" runat="server" /></div>
         <div class="search"><asp:TextBox ID="txt_key" runat="server" /> <asp:Image ID="btn_search" runat="server" ImageUrl="~/edoc/images/folder.png" /></div>

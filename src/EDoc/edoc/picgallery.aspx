@@ -3,7 +3,7 @@
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
 <table class="gallery"><tr>
     <td class="tree">
-        <asp:TreeView ID="TreeView1" runat="server" OnPreRender="tvFolders_PreRender">
+        <asp:TreeView ID="TreeView1" runat="server" OnPreRender="tvFolders_PreRender" SelectedNodeStyle-CssClass="selected">
             <Nodes><asp:TreeNode Text="公司图片库" Value="0" NavigateUrl="~/edoc/picgallery.aspx" /></Nodes>
         </asp:TreeView>
     </td>
