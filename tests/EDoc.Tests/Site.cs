@@ -152,7 +152,8 @@ public class Browser
             foreach (var v in values) multipart.Add(new StringContent(v.Value), v.Key);
             var bytes = new ByteArrayContent(file.Value.Bytes);
             bytes.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-            multipart.Add(bytes, NameOf(page, file.Value.Id), file.Value.Name);
+            bytes.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = $"\"{NameOf(page, file.Value.Id)}\"", FileName = $"\"{file.Value.Name}\"" };
+            multipart.Add(bytes);
             content = multipart;
         }
         var r = _http.PostAsync(url, content).Result;
