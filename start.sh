@@ -10,6 +10,8 @@ DATA=$ROOT/.data
 PG_PORT=${PG_PORT:-5433}
 SQL_PORT=${SQL_PORT:-14330}
 PG_BIN=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -1)
+# PostgreSQL runs as the postgres user, which may not reach this checkout: its data folder lies in /var/tmp.
+PG_DATA=${PG_DATA:-/var/tmp/edoc-pg-$(echo "$ROOT" | md5sum | cut -c1-8)}
 mkdir -p "$DATA/logs" "$DATA/nginx"
 
 echo "== build"
@@ -29,13 +31,12 @@ sleep 1
 wait_port() { for _ in $(seq 1 120); do (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null && return 0; sleep 0.5; done; echo "port $1 did not open"; return 1; }
 
 echo "== PostgreSQL on 127.0.0.1:$PG_PORT"
-if [ ! -f "$DATA/pg/PG_VERSION" ]; then
-  mkdir -p "$DATA/pg" && chown postgres "$DATA/pg"
-  runuser -u postgres -- "$PG_BIN/initdb" -D "$DATA/pg" -A trust -U postgres -E UTF8 >/dev/null
+if [ ! -f "$PG_DATA/PG_VERSION" ]; then
+  mkdir -p "$PG_DATA" && chown postgres "$PG_DATA" && chmod 700 "$PG_DATA"
+  runuser -u postgres -- "$PG_BIN/initdb" -D "$PG_DATA" -A trust -U postgres -E UTF8 >/dev/null
 fi
-chown postgres "$DATA/pg" "$DATA/logs"
-if ! runuser -u postgres -- "$PG_BIN/pg_ctl" -D "$DATA/pg" status >/dev/null 2>&1; then
-  runuser -u postgres -- "$PG_BIN/pg_ctl" -D "$DATA/pg" -l "$DATA/logs/postgres.log" -w \
+if ! runuser -u postgres -- "$PG_BIN/pg_ctl" -D "$PG_DATA" status >/dev/null 2>&1; then
+  runuser -u postgres -- "$PG_BIN/pg_ctl" -D "$PG_DATA" -l "$PG_DATA/postgres.log" -w \
     -o "-c listen_addresses=127.0.0.1 -p $PG_PORT -c unix_socket_directories=''" start >/dev/null
 fi
 [ "${FRESH_DB:-}" = 1 ] && psql -h 127.0.0.1 -p "$PG_PORT" -U postgres -qc "drop database if exists edoc"
