@@ -17,38 +17,35 @@ public class DBHelper
         return cmd;
     }
 
-    public DataSet ExeDataSet(string sql, SqlParameter[] parms = null, CommandType type = CommandType.Text)
+    private T Run<T>(string sql, SqlParameter[] parms, CommandType type, System.Func<SqlCommand, T> action)
     {
-        DataSet ds = new DataSet();
         using (SqlCommand cmd = CreateCommand(sql, parms, type))
         using (cmd.Connection)
         {
-            new SqlDataAdapter(cmd).Fill(ds);
+            T result = action(cmd);
             cmd.Parameters.Clear();
+            return result;
         }
-        return ds;
+    }
+
+    public DataSet ExeDataSet(string sql, SqlParameter[] parms = null, CommandType type = CommandType.Text)
+    {
+        return Run(sql, parms, type, cmd =>
+        {
+            DataSet ds = new DataSet();
+            new SqlDataAdapter(cmd).Fill(ds);
+            return ds;
+        });
     }
 
     public object ExeScalar(string sql, SqlParameter[] parms = null, CommandType type = CommandType.Text)
     {
-        using (SqlCommand cmd = CreateCommand(sql, parms, type))
-        using (cmd.Connection)
-        {
-            object o = cmd.ExecuteScalar();
-            cmd.Parameters.Clear();
-            return o;
-        }
+        return Run(sql, parms, type, cmd => cmd.ExecuteScalar());
     }
 
     public int ExeNonquery(string sql, SqlParameter[] parms = null, CommandType type = CommandType.Text)
     {
-        using (SqlCommand cmd = CreateCommand(sql, parms, type))
-        using (cmd.Connection)
-        {
-            int n = cmd.ExecuteNonQuery();
-            cmd.Parameters.Clear();
-            return n;
-        }
+        return Run(sql, parms, type, cmd => cmd.ExecuteNonQuery());
     }
 
     public SqlDataReader ExeDataReader(string sql, SqlParameter[] parms = null)
