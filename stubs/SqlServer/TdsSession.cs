@@ -201,7 +201,15 @@ public class TdsSession
         }
         var parameters = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         foreach (var p in values.Skip(2)) parameters[p.Name.Trim()] = p.Value;
+        var outputs = values.Select((p, i) => (p.Name, Ordinal: i, p.Output)).Where(p => p.Output).ToList();
         Batch(w, ((TSqlBatch.Text)values[0].Value).Value, parameters, true);
+        // the output parameters, which no statement here assigns, come back as NULL (RETURNVALUE) before DONEPROC
+        foreach (var (name, ordinal, _) in outputs)
+        {
+            w.Write((byte)0xAC); w.Write((ushort)ordinal); BVarChar(w, name);
+            w.Write((byte)0x01); w.Write(0); w.Write((ushort)0); w.Write((byte)0x26); w.Write((byte)4); w.Write((byte)0);
+        }
+        Done(w, 0xFE, 0, 0, 0);
     }
 
     /// <summary>Reads a parameter's TYPE_INFO and value; strings come back as TSqlBatch.Text.</summary>
@@ -309,11 +317,7 @@ public class TdsSession
             Token(w, 0xAA, err);
             Done(w, done, 0x02 | 0x01, 0, 0);
         }
-        if (rpc)
-        {
-            w.Write((byte)0x79); w.Write(0);
-            Done(w, 0xFE, 0, 0, 0);
-        }
+        if (rpc) { w.Write((byte)0x79); w.Write(0); }
         else Done(w, 0xFD, 0, 0, 0);
     }
 
