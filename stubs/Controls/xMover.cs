@@ -1,6 +1,7 @@
 // Stand-in for the third-party Dotnetcms.Controls.xMover server control (not available here):
 // two lists, LeftItems and RightItems; the browser moves items between them and keeps the right list
 // in a hidden field, from which RightItems is read back on postback.
+using System;
 using System.Collections.Specialized;
 using System.Web;
 using System.Web.UI;
@@ -22,7 +23,7 @@ namespace Dotnetcms.Controls
         public bool LoadPostData(string postDataKey, NameValueCollection postCollection)
         {
             RightItems.Clear();
-            foreach (string item in (postCollection[UniqueID] ?? "").Split('\n'))
+            foreach (string item in (postCollection[UniqueID] ?? "").Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 int tab = item.IndexOf('\t');
                 if (tab > 0) RightItems.Add(new ListItem(item.Substring(0, tab), item.Substring(tab + 1)));

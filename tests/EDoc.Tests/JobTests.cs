@@ -221,7 +221,7 @@ public class JobTests
         b.Post("/edoc/popup.aspx?type=user", page, ("txtAD", "bo"), ("Search", "x"));
         Assert.Contains("value=\"bob\"", b.Last);
         Assert.DoesNotContain("value=\"alice\"", b.Last);
-        b.Post("/edoc/popup.aspx?type=user", b.Last, ("BhMover1", "Bob\tbob\n"), ("btn_add", "x"));
+        b.Post("/edoc/popup.aspx?type=user", b.Last, ("BhMover1", "Bob\tbob\r\n"), ("btn_add", "x"));
         Assert.Contains("parent.SetUser('bob#')", b.Last);
     }
 
