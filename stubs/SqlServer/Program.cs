@@ -45,7 +45,7 @@ do $$ begin create operator + (leftarg = text, rightarg = text, procedure = text
         string ddl = File.ReadAllText(path);
         ddl = Regex.Replace(ddl, @"\[(\w+)\]", "$1");
         ddl = Regex.Replace(ddl, @"\bint\s+identity\s*\(\s*1\s*,\s*1\s*\)", "serial", RegexOptions.IgnoreCase);
-        ddl = Regex.Replace(ddl, @"\bnvarchar\s*\(\s*max\s*\)|\bntext\b", "text", RegexOptions.IgnoreCase);
+        ddl = Regex.Replace(ddl, @"\bnvarchar\s*\(\s*max\s*\)", "text", RegexOptions.IgnoreCase);
         ddl = Regex.Replace(ddl, @"\bnvarchar\b", "varchar", RegexOptions.IgnoreCase);
         ddl = Regex.Replace(ddl, @"\bimage\b", "bytea", RegexOptions.IgnoreCase);
         ddl = Regex.Replace(ddl, @"\bdatetime\b", "timestamp", RegexOptions.IgnoreCase);

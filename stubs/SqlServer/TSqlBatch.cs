@@ -85,7 +85,7 @@ public class TSqlBatch
                 while (i < n && (char.IsLetterOrDigit(sql[i]) || sql[i] == '_' || sql[i] == '@' || sql[i] == '#' || (number && sql[i] == '.'))) i++;
                 tokens.Add(sql.Substring(start, i - start));
             }
-            else if (i + 1 < n && new[] { "<>", ">=", "<=", "!=", "::", "||" }.Contains(sql.Substring(i, 2)))
+            else if (i + 1 < n && new[] { "<>", ">=", "<=", "!=" }.Contains(sql.Substring(i, 2)))
             {
                 tokens.Add(sql.Substring(i, 2));
                 i += 2;
@@ -140,10 +140,7 @@ public class TSqlBatch
                 if (t == ";") break;
                 if (cases == 0 && StatementStart.Contains(lower))
                 {
-                    string previous = statement[^1].ToLowerInvariant();
-                    bool insertSelect = first == "insert" && lower == "select" && !values;
-                    bool setSelect = lower == "select" && (previous == "union" || previous == "all" || previous == "except" || previous == "intersect");
-                    if (!insertSelect && !setSelect) break;
+                    if (!(first == "insert" && lower == "select" && !values)) break;
                 }
             }
             parens += t == "(" ? 1 : t == ")" ? -1 : 0;
@@ -186,29 +183,14 @@ public class TSqlBatch
         }
     }
 
-    /// <summary>DECLARE @a type [= value], @b type ...</summary>
+    /// <summary>DECLARE @a type, @b type ...: the variables start as NULL.</summary>
     private void Declare(List<string> tokens)
     {
-        for (int i = 1; i < tokens.Count; i++)
+        for (int i = 1; i < tokens.Count - 1; i++)
         {
             if (!tokens[i].StartsWith("@")) continue;
-            string name = tokens[i];
-            _variableTypes[name] = tokens[i + 1].ToLowerInvariant();
-            _variables[name] = DBNull.Value;
-            int depth = 0, j = i + 1;
-            for (; j < tokens.Count && !(depth == 0 && (tokens[j] == "," || tokens[j] == "=")); j++)
-                depth += tokens[j] == "(" ? 1 : tokens[j] == ")" ? -1 : 0;
-            if (j < tokens.Count && tokens[j] == "=")
-            {
-                int end = j + 1;
-                for (depth = 0; end < tokens.Count && !(depth == 0 && tokens[end] == ","); end++)
-                    depth += tokens[end] == "(" ? 1 : tokens[end] == ")" ? -1 : 0;
-                var select = new List<string> { "select" };
-                select.AddRange(tokens.GetRange(j + 1, end - j - 1));
-                _variables[name] = Query(select).Rows[0][0];
-                j = end;
-            }
-            i = j;
+            _variableTypes[tokens[i]] = tokens[i + 1].ToLowerInvariant();
+            _variables[tokens[i]] = DBNull.Value;
         }
     }
 

@@ -218,14 +218,6 @@ public class TdsSession
         byte type = r.ReadByte();
         switch (type)
         {
-            case 0x30: return (int)r.ReadByte();
-            case 0x32: return (int)r.ReadByte();
-            case 0x34: return (int)r.ReadInt16();
-            case 0x38: return r.ReadInt32();
-            case 0x7F: return r.ReadInt64();
-            case 0x3B: return r.ReadSingle();
-            case 0x3E: return r.ReadDouble();
-            case 0x3D: return ReadDateTime(r);
             case 0x26: case 0x68: case 0x6D: case 0x6F:
             {
                 r.ReadByte();
@@ -248,10 +240,10 @@ public class TdsSession
                 var d = new decimal(BitConverter.ToInt32(mag, 0), BitConverter.ToInt32(mag, 4), BitConverter.ToInt32(mag, 8), !positive, scale);
                 return d;
             }
-            case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD:
+            case 0xE7: case 0xA5:
             {
                 ushort max = r.ReadUInt16();
-                bool unicode = type == 0xE7 || type == 0xEF, binary = type == 0xA5 || type == 0xAD;
+                bool binary = type == 0xA5;
                 if (!binary) r.ReadBytes(5);
                 byte[] bytes;
                 if (max == 0xFFFF) bytes = ReadPlp(r);
@@ -262,17 +254,13 @@ public class TdsSession
                 }
                 if (bytes == null) return DBNull.Value;
                 if (binary) return bytes;
-                return new TSqlBatch.Text(unicode ? Encoding.Unicode.GetString(bytes) : Encoding.Latin1.GetString(bytes));
+                return new TSqlBatch.Text(Encoding.Unicode.GetString(bytes));
             }
-            case 0x22: case 0x23: case 0x63:
+            case 0x22:
             {
                 r.ReadInt32();
-                if (type != 0x22) r.ReadBytes(5);
                 int len = r.ReadInt32();
-                if (len == -1) return DBNull.Value;
-                byte[] bytes = r.ReadBytes(len);
-                if (type == 0x22) return bytes;
-                return new TSqlBatch.Text(type == 0x63 ? Encoding.Unicode.GetString(bytes) : Encoding.Latin1.GetString(bytes));
+                return len == -1 ? DBNull.Value : r.ReadBytes(len);
             }
             default: throw new NotSupportedException("parameter type 0x" + type.ToString("X2"));
         }
