@@ -1,8 +1,8 @@
 #!/usr/bin/env bash
 # Builds EDoc and brings it up on 127.0.0.1 only: PostgreSQL, the SQL Server stand-in (stubs/SqlServer),
 # fastcgi-mono-server4 and nginx, serving the site at http://127.0.0.1:8080/.
-# With --test-copy it also serves, at http://127.0.0.1:8081/, a copy of the web root in which the pages
-# under edoc.master name basic.master (see README: the expiry check). FRESH_DB=1 starts on an empty database.
+# Each further web root given as an argument is served too, at 8081, 8082, ... (test.sh gives the tests' copy).
+# FRESH_DB=1 starts on an empty database.
 set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$PWD
@@ -49,11 +49,7 @@ nohup dotnet "$DATA/sqlserver/SqlServer.dll" --port "$SQL_PORT" --schema src/EDo
 wait_port "$SQL_PORT"
 
 sites=("$ROOT/src/EDoc 8080 9000")
-if [ "${1:-}" = "--test-copy" ]; then
-  rm -rf "$DATA/testroot" && cp -r src/EDoc "$DATA/testroot"
-  for page in default docs MyDoc picgallery; do sed -i 's/edoc\.master/basic.master/' "$DATA/testroot/edoc/$page.aspx"; done
-  sites+=("$DATA/testroot 8081 9001")
-fi
+for webroot in "$@"; do sites+=("$(realpath "$webroot") $((8080 + ${#sites[@]})) $((9000 + ${#sites[@]}))"); done
 
 echo "== fastcgi-mono-server4 and nginx"
 servers=""
@@ -63,7 +59,7 @@ for site in "${sites[@]}"; do
     > "$DATA/logs/fastcgi-$http.log" 2>&1 &
   servers+="server { listen 127.0.0.1:$http; root $webroot; index default.aspx;
     location ~* \.(js|css|png|gif|jpg)\$ { }
-    location / { include /etc/nginx/fastcgi_params; fastcgi_pass 127.0.0.1:$fcgi;
+    location / { include /etc/nginx/fastcgi_params; fastcgi_param HTTP_HOST \$http_host; fastcgi_pass 127.0.0.1:$fcgi;
       fastcgi_param PATH_INFO \"\"; fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name; } }
 "
 done

@@ -12,11 +12,16 @@ public class JobTests
     private int Id(string name) => _site.Id[name];
 
     [Fact]
-    public void Job01_RootRedirectsToEdoc()
+    public void Job01_RootRedirectsToEdocAndOnToTheSignInOfTheSameSite()
     {
-        var r = new Browser(Site.Real).Get("/");
+        var b = new Browser(Site.Real);
+        var r = b.Get("/");
         Assert.Equal(HttpStatusCode.Found, r.StatusCode);
         Assert.Equal("/edoc", r.Headers.Location.OriginalString);
+        var url = new Uri(new Uri(Site.Real), r.Headers.Location);
+        for (int hops = 0; hops < 5 && url.AbsolutePath != "/login.aspx"; hops++)
+            url = new Uri(url, b.Get(url.AbsoluteUri).Headers.Location);
+        Assert.Equal(Site.Real + "/login.aspx", url.GetLeftPart(UriPartial.Path));
     }
 
     [Fact]

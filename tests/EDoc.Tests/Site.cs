@@ -12,7 +12,7 @@ namespace EDoc.Tests;
 public class SiteCollection : ICollectionFixture<Site> { }
 
 /// <summary>
-/// The running site (start.sh --test-copy): the real web root on 8080 and, on 8081, the test copy whose
+/// The running site (test.sh): the real web root on 8080 and, on 8081, the tests' copy whose
 /// edoc.master pages name basic.master. Seeds PostgreSQL before the first request, since the site caches
 /// folders and rights.
 /// </summary>
