@@ -443,7 +443,7 @@ public class Helper
     }
 
     /// <summary>
-    /// 缓存查询结果：a DataSet kept in HttpContext.Cache under key until the code removes the key
+    /// 缓存查询结果：a DataSet kept in HttpContext.Cache under key for a minute, or until the code removes the key
     /// </summary>
     public static object GetCache(string key, string sql)
     {
@@ -451,7 +451,7 @@ public class Helper
         if (ds == null)
         {
             ds = DBHelper.Instance.ExeDataSet(sql);
-            HttpContext.Current.Cache.Insert(key, ds);
+            HttpContext.Current.Cache.Insert(key, ds, null, DateTime.Now.AddMinutes(1), System.Web.Caching.Cache.NoSlidingExpiration);
         }
         return ds;
     }

@@ -1,6 +1,7 @@
 // Part of the SQL Server stand-in: splits a T-SQL batch into its statements (no ';' needed between them),
 // runs DECLARE, SELECT @var=..., IF ... BEGIN ... END ELSE ... itself and hands every other statement on to
-// PostgreSQL, with @parameters and @variables passed as PostgreSQL parameters.
+// PostgreSQL, with @parameters and @variables passed as PostgreSQL parameters. LIKE goes on as ILIKE:
+// SQL Server's default collation compares without case.
 using Npgsql;
 using NpgsqlTypes;
 
@@ -238,6 +239,7 @@ public class TSqlBatch
                 }
                 t = "$" + number;
             }
+            else if (t.Equals("like", StringComparison.OrdinalIgnoreCase)) t = "ilike";
             if (previous != null && previous != "." && t != "." && t != ")" && t != "," && previous != "(") sql.Append(' ');
             sql.Append(t);
             previous = t;

@@ -42,6 +42,9 @@ public class JobTests
         Assert.Contains($"docs.aspx?treeid={Id("Alpha")}\">Alpha</a>", html);
         Assert.Contains($"docs.aspx?treeid={Id("Pics2021")}\">Pics2021</a>", html);
         Assert.DoesNotContain(">Beta<", html);
+        var b = new Browser();
+        b.Post("/edoc/rootdoc.aspx", b.Html("/edoc/rootdoc.aspx"), ("txt_foldername", "TopLater"), ("btn_add", "x"));
+        Assert.Contains(">TopLater</a>", Browser.SignedIn("alice").Html("/edoc/default.aspx"));
     }
 
     [Fact]
@@ -167,7 +170,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_DocOpDeletesAndRenamesADocument()
+    public void Job14_DocOpDeletesAndRenamesADocumentAndDeletesACommentFromTheCommentList()
     {
         int doc = _site.Doc("Gamma", "alice", "old-name.txt", Site.Bytes("x"));
         var alice = Browser.SignedIn("alice");
@@ -176,6 +179,11 @@ public class JobTests
         alice.Get($"/edoc/ajax/doc_op.aspx?id={doc}&t=del");
         Assert.Equal(1, Site.Scalar("select isdelete from edoc_docs where id=$1", doc));
         Assert.Equal("Alice", Site.Scalar("select deleteuser from edoc_docs where id=$1", doc));
+        int comm = (int)Site.Scalar("insert into folder_comm(treeid,uid,username,point,comments) values($1,$2,'Alice',1,'mistaken') returning id", Id("Gamma"), Id("alice"));
+        string comments = $"/edoc/folder_more_comm.aspx?treeid={Id("Gamma")}";
+        Assert.Contains($"onclick=\"delComm({comm}); return false;\"", alice.Html(comments));
+        alice.Get($"/edoc/ajax/doc_op.aspx?id={comm}&t=delcomm");
+        Assert.DoesNotContain("mistaken", alice.Html(comments));
     }
 
     [Fact]
@@ -223,11 +231,11 @@ public class JobTests
         var b = Browser.SignedIn("admin");
         string page = b.Html("/edoc/popup.aspx?type=user");
         Assert.Contains("<option value=\"alice\">Alicealice（Sales）</option>", page);
-        b.Post("/edoc/popup.aspx?type=user", page, ("txtAD", "bo"), ("Search", "x"));
-        Assert.Contains("value=\"bob\"", b.Last);
+        b.Post("/edoc/popup.aspx?type=user", page, ("txtAD", "wang"), ("Search", "x"));
+        Assert.Contains("value=\"carol\"", b.Last);
         Assert.DoesNotContain("value=\"alice\"", b.Last);
-        b.Post("/edoc/popup.aspx?type=user", b.Last, ("BhMover1", "Bob\tbob\r\n"), ("btn_add", "x"));
-        Assert.Contains("parent.SetUser('bob#')", b.Last);
+        b.Post("/edoc/popup.aspx?type=user", b.Last, ("BhMover1", "Carol Wang\tcarol\r\n"), ("btn_add", "x"));
+        Assert.Contains("parent.SetUser('carol#')", b.Last);
     }
 
     [Fact]

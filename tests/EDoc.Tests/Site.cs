@@ -26,7 +26,7 @@ public class Site
     {
         Exec("insert into users_roles(rolename) values ('editors')");
         foreach (var (login, name, dept, roles) in new[] { ("alice", "Alice", "Sales", ""), ("bob", "Bob", "Dev", "editors"),
-                     ("carol", "Carol", "HR", ""), ("power", "Power", "IT", "powerusers") })
+                     ("carol", "Carol Wang", "HR", ""), ("power", "Power", "IT", "powerusers") })
             Id[login] = (int)Scalar("insert into users_users(username,displayname,department,roles) values($1,$2,$3,$4) returning uid", login, name, dept, roles);
         Id["admin"] = (int)Scalar("select uid from users_users where username='admin'");
         Folder("Projects", 0, "项目文档说明");

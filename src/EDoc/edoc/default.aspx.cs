@@ -16,7 +16,7 @@ namespace edoc.edoc
             if (!Page.IsPostBack)
             {
                 string cmd = " select id, foldername from edoc_folder where parentid=0 and isdelete=0 ";
-                DataSet ds = Helper.GetCache("homemenunav", cmd) as DataSet;
+                DataSet ds = Helper.GetCache("homemenu", cmd) as DataSet;
                 rpt_topfolder.DataSource = ds;
                 rpt_topfolder.DataBind();
             }
