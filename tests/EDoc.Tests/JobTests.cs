@@ -60,6 +60,8 @@ public class JobTests
         Assert.Contains($"?treeid={Id("Alpha")}&currentpage=2", html);
         Assert.DoesNotContain("class=\"note\"", html);
         Assert.DoesNotContain("NewPage.aspx?action=add", html);
+        int budget = _site.Folder("Budget <2024> & more", Id("Gamma"));
+        Assert.Contains($"<a href=docs.aspx?treeid={budget}>Budget &lt;2024&gt; &amp; more</a>", Browser.SignedIn("alice").Html($"/edoc/docs.aspx?treeid={budget}"));
     }
 
     [Fact]
@@ -84,6 +86,8 @@ public class JobTests
         Assert.Contains($"<a href=picgallery.aspx?treeid={Id("Pictures")}>Pictures</a>", html);
         Assert.Contains($"picgallery.aspx?treeid={Id("Pics2021")}\">Pics2021</a>", html);
         Assert.Contains($"<a class=\"pic\" href=\"preview.aspx?id={Id("pic1.jpg")}&treeid={Id("Pictures")}\"><img src=\"previewimg.ashx?id={Id("pic1.jpg")}\"", html);
+        int trips = _site.Folder("Trips <2024> & more", Id("Pics2021"));
+        Assert.Contains($"<a href=picgallery.aspx?treeid={trips}>Trips &lt;2024&gt; &amp; more</a>", Browser.SignedIn("alice").Html($"/edoc/picgallery.aspx?treeid={trips}"));
     }
 
     [Fact]
@@ -146,7 +150,7 @@ public class JobTests
     [Fact]
     public void Job12_ViewLogListsEarlierVersionsNewestFirstAndOpensThem()
     {
-        int doc = _site.Doc("Gamma", "alice", "history.txt", Site.Bytes("now"));
+        int doc = _site.Doc("ByUser", "alice", "history.txt", Site.Bytes("now"));
         foreach (var (id, text) in new[] { (900001, "oldest"), (900002, "older") })
             Site.Exec("insert into docs_logs(id,docid,username,filename,ext,length,contenttype,docs,size) values($1,$2,'alice',$3,'txt',1,'text/plain',$4,1)",
                 id, doc, text + ".txt", Site.Bytes(text));
@@ -155,6 +159,7 @@ public class JobTests
         Assert.True(html.IndexOf(">older<") < html.IndexOf(">oldest<"));
         Assert.Contains("binn.ashx?id=900002&table=docs_logs", html);
         Assert.Equal("older", System.Text.Encoding.UTF8.GetString(b.Bytes("/edoc/binn.ashx?id=900002&table=docs_logs")));
+        Assert.NotEqual(Site.Bytes("older"), Browser.SignedIn("carol").Bytes("/edoc/binn.ashx?id=900002&table=docs_logs"));
     }
 
     [Fact]
@@ -234,8 +239,8 @@ public class JobTests
         b.Post("/edoc/popup.aspx?type=user", page, ("txtAD", "wang"), ("Search", "x"));
         Assert.Contains("value=\"carol\"", b.Last);
         Assert.DoesNotContain("value=\"alice\"", b.Last);
-        b.Post("/edoc/popup.aspx?type=user", b.Last, ("BhMover1", "Carol Wang\tcarol\r\n"), ("btn_add", "x"));
-        Assert.Contains("parent.SetUser('carol#')", b.Last);
+        b.Post("/edoc/popup.aspx?type=user", b.Last, ("BhMover1", "Carol Wang\tcarol\r\nPat O'Neil\to'neil\r\n"), ("btn_add", "x"));
+        Assert.Contains("parent.SetUser('carol#o\\u0027neil#')", b.Last);
     }
 
     [Fact]
@@ -248,6 +253,10 @@ public class JobTests
         Assert.Contains($"preview.aspx?id={Id("pic1.jpg")}&amp;treeid={Id("Pictures")}", middle);
         Assert.Contains($"preview.aspx?id={Id("pic3.jpg")}&amp;treeid={Id("Pictures")}", middle);
         Assert.Contains("没有了", b.Html($"/edoc/preview.aspx?id={Id("pic1.jpg")}&treeid={Id("Pictures")}"));
+        int odd = _site.Doc("Pics2021", "alice", "R&D <2024>.jpg", Site.Bytes("r"), Site.Bytes("p"), "size < 5 MB & more");
+        string named = b.Html($"/edoc/preview.aspx?id={odd}&treeid={Id("Pics2021")}");
+        Assert.Contains("R&amp;D &lt;2024&gt;.jpg", named);
+        Assert.Contains("size &lt; 5 MB &amp; more", named);
     }
 
     [Fact]

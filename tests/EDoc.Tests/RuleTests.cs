@@ -35,12 +35,19 @@ public class RuleTests
     [InlineData("bob", "Designed", true)]
     [InlineData("bob", "Written", false)]
     [InlineData("carol", "Nobody", false)]
-    public void UpdateDocAndDelete_NeedTheOwnerOrADesignerOfTheFolder(string login, string folder, bool allowed)
+    public void UpdateRenameAndDelete_NeedTheOwnerOrADesignerOfTheFolder(string login, string folder, bool allowed)
     {
-        int doc = _site.Doc(folder, "admin", $"guarded-{login}-{folder}.txt", Site.Bytes("g"));
+        string name = $"guarded-{login}-{folder}.txt";
+        int doc = _site.Doc(folder, "admin", name, Site.Bytes("g"));
         var b = Browser.SignedIn(login);
         string page = b.Html($"/edoc/UpdateDoc.aspx?id={doc}");
         Assert.Equal(allowed, !page.Contains("disabled=\"disabled\""));
+        string own = b.Html($"/edoc/UpdateDoc.aspx?id={_site.Doc("Gamma", login, "own-" + name, Site.Bytes("o"))}");
+        b.Send($"/edoc/UpdateDoc.aspx?id={doc}", own, ("f1", "v2.txt", Site.Bytes("v2")), ("Button1", "x"));
+        Assert.Equal(allowed ? "v2.txt" : name, Site.Scalar("select filename from edoc_docs where id=$1", doc));
+        b.Get($"/edoc/ajax/doc_op.aspx?id={doc}&t=rename&newname=renamed.txt");
+        Assert.Equal(allowed ? "renamed.txt" : name, Site.Scalar("select filename from edoc_docs where id=$1", doc));
+        b.Post($"/edoc/ajax/doc_op.aspx?id={doc}&t=del", "", ("__EVENTTARGET", ""));
         b.Get($"/edoc/ajax/doc_op.aspx?id={doc}&t=del");
         Assert.Equal(allowed ? 1 : 0, Site.Scalar("select isdelete from edoc_docs where id=$1", doc));
     }
@@ -77,14 +84,17 @@ public class RuleTests
     }
 
     [Fact]
-    public void NewPage_MoveRewritesThePathsBelowAndRefusesAMoveIntoItself()
+    public void NewPage_MoveRewritesThePathsBelowAndRefusesAMoveIntoItselfOrBelow()
     {
         int child = _site.Folder("Zeta", Id("Beta"));
         var b = Browser.SignedIn("admin");
         string move = $"/edoc/NewPage.aspx?action=move&treeid={Id("Beta")}";
-        b.Post(move, b.Html(move), ("ddl_parentname", Id("Beta").ToString()), ("btn_move", "x"));
-        Assert.Contains("无法将自己类移动到自己类中", b.Last);
-        Assert.Equal(Id("Alpha"), Site.Scalar("select parentid from edoc_folder where id=$1", Id("Beta")));
+        foreach (int target in new[] { Id("Beta"), child })
+        {
+            b.Post(move, b.Html(move), ("ddl_parentname", target.ToString()), ("btn_move", "x"));
+            Assert.Contains("无法将自己类移动到自己类中", b.Last);
+            Assert.Equal(Id("Alpha"), Site.Scalar("select parentid from edoc_folder where id=$1", Id("Beta")));
+        }
         b.Post(move, b.Html(move), ("ddl_parentname", Id("Gamma").ToString()), ("btn_move", "x"));
         string gamma = $".{Id("Projects")}.{Id("Gamma")}.";
         Assert.Equal(Id("Gamma"), Site.Scalar("select parentid from edoc_folder where id=$1", Id("Beta")));

@@ -5,11 +5,11 @@
     <asp:Repeater ID="rpt_list" runat="server" OnItemDataBound="rpt_list_ItemDataBound">
         <ItemTemplate>
             <tr class="version">
-                <td><a href="binn.ashx?id=<%# Eval("id") %>&table=docs_logs" target="_blank"><%# RemoveExt(Eval("filename")) %></a>.<%# Eval("ext") %></td>
+                <td><a href="binn.ashx?id=<%# Eval("id") %>&table=docs_logs" target="_blank"><%# HttpUtility.HtmlEncode(RemoveExt(Eval("filename"))) %></a>.<%# Eval("ext") %></td>
                 <td><asp:Label ID="lblSize" runat="server" />K</td>
                 <td><asp:Label ID="lblusername" runat="server" /></td>
                 <td><asp:Label ID="lbl_createdate" runat="server" /></td>
-                <td><%# Eval("note") %></td>
+                <td><%# HttpUtility.HtmlEncode(Eval("note")) %></td>
             </tr>
         </ItemTemplate>
     </asp:Repeater>

@@ -53,7 +53,7 @@ namespace edoc.edoc
 
 
                 Label lblusername = e.Item.FindControl("lblusername") as Label;
-                lblusername.Text = rowv["username"].ToString();
+                lblusername.Text = HttpUtility.HtmlEncode(rowv["username"].ToString());
 
 
                 Label lbl_createdate = e.Item.FindControl("lbl_createdate") as Label;

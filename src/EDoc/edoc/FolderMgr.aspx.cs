@@ -124,7 +124,7 @@ namespace edoc.edoc
 
                         DataRow datarow = ds2.Tables[0].Rows[k];
 
-                        result1 = result1 + " &nbsp;>&nbsp;  <a href=picgallery.aspx?treeid=" + datarow["id"].ToString() + ">" + datarow["foldername"] + "</a>    ";
+                        result1 = result1 + " &nbsp;>&nbsp;  <a href=picgallery.aspx?treeid=" + datarow["id"].ToString() + ">" + HttpUtility.HtmlEncode(datarow["foldername"].ToString()) + "</a>    ";
 
                     }
 
@@ -178,7 +178,7 @@ namespace edoc.edoc
                 child = new TreeNode();
                 child.ImageUrl = "~/edoc/images/folder.png";
 
-                child.Text = dr["foldername"].ToString();
+                child.Text = HttpUtility.HtmlEncode(dr["foldername"].ToString());
                 child.ImageToolTip = dr["id"].ToString();
                 child.Value = dr["id"].ToString();
                 //设置URL属性

@@ -6,7 +6,7 @@
     <asp:Repeater ID="rpt_list" runat="server" OnItemDataBound="rpt_list_ItemDataBound">
         <ItemTemplate>
             <tr class="doc">
-                <td><a href="binn.ashx?id=<%# Eval("id") %>&guid=<%# Eval("guid") %>" target="_blank"><%# RemoveExt(Eval("filename")) %></a>.<%# Eval("ext") %></td>
+                <td><a href="binn.ashx?id=<%# Eval("id") %>&guid=<%# Eval("guid") %>" target="_blank"><%# HttpUtility.HtmlEncode(RemoveExt(Eval("filename"))) %></a>.<%# Eval("ext") %></td>
                 <td><asp:Label ID="lblSize" runat="server" />K</td>
                 <td><asp:Label ID="lblusername" runat="server" /></td>
                 <td><asp:Label ID="lbl_createdate" runat="server" /></td>

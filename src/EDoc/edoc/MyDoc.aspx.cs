@@ -35,7 +35,7 @@ namespace edoc.edoc
                     strSql = strSql + " and (ext='" + t + "') ";
                     break;
                 case "jpg":
-                    strSql = strSql + " and (ext in ('jpg','jpeg','png','gif','bpm','tif' ) ) ";
+                    strSql = strSql + " and (ext in ('jpg','jpeg','png','gif','bmp','tif' ) ) ";
                     break;
                 case "office":
                     strSql = strSql + " and (ext in ('doc','docx','xls','xlsx','ppt','pptx' ) ) ";
@@ -66,7 +66,7 @@ namespace edoc.edoc
                 lblSize.Text = drv["size"].ToString();
 
                 Label lblusername = (Label)e.Item.FindControl("lblusername");
-                lblusername.Text = drv["username"].ToString();
+                lblusername.Text = HttpUtility.HtmlEncode(drv["username"].ToString());
 
                 Label lbl_createdate = (Label)e.Item.FindControl("lbl_createdate");
                 lbl_createdate.Text = DateTime.Parse(drv["createdate"].ToString()).ToString("yyyy-MM-dd HH:mm");

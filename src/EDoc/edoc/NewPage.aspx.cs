@@ -67,7 +67,7 @@ namespace edoc.edoc
                 else
                 {
                     DataSet ds = DBHelper.Instance.ExeDataSet(" select foldername, note from edoc_folder where id=" + treeid + "");
-                    lbl_foldername3.Text = lbl_foldername2.Text = lbl_foldername.Text = lbl_parent.Text = ds.Tables[0].Rows[0]["foldername"].ToString();
+                    lbl_foldername3.Text = lbl_foldername2.Text = lbl_foldername.Text = lbl_parent.Text = HttpUtility.HtmlEncode(ds.Tables[0].Rows[0]["foldername"].ToString());
                     txt_note2.Text = ds.Tables[0].Rows[0]["note"].ToString();
 
                 }
@@ -97,7 +97,7 @@ namespace edoc.edoc
 
             if (txt_newfoldername2.Text == "")
             {
-                txt_newfoldername2.Text = lbl_foldername2.Text;
+                txt_newfoldername2.Text = HttpUtility.HtmlDecode(lbl_foldername2.Text);
             }
 
             PageTreeHelper.UpdateFoldername(txt_newfoldername2.Text, treeid, txt_note2.Text.Replace("&", "＆").Replace("'", "＇").Replace("\n", "<br>"));
@@ -125,6 +125,12 @@ namespace edoc.edoc
                 parentpath = DBHelper.Instance.ExeScalar("select path from v_folder where id=" + parentIdValue).ToString();
             else
                 parentpath = ".";
+            // nor into a folder below it (its path holds the folder)
+            if (parentpath.Contains("." + treeid + "."))
+            {
+                Helper.Result(this, "无法将自己类移动到自己类中");
+                return;
+            }
             
             string sqlupdate = " update edoc_folder set  parentid=" + parentIdValue + "  where id=" + treeid;
             object returndb = DBHelper.Instance.ExeScalar(sqlupdate);

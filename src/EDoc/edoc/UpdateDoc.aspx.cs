@@ -23,7 +23,7 @@ namespace edoc.edoc
             this.lbl_allow.Text = Helper.ReadConfigValue(Helper.ReadConfigXml("~/app_data/allow_ext.xml"), "allow_ext").ToString();
 
 
-            if (!Page.IsPostBack)
+            // the rights are checked on every request, so a postback for another id is refused too
             {
                 string treeid = "0";
                 string userid = "0";
@@ -32,7 +32,7 @@ namespace edoc.edoc
                 if (dr.HasRows)
                 {
                     treeid = dr["treeid"].ToString(); userid = dr["uid"].ToString();
-                    txt_comm.Text = dr["note"].ToString();
+                    if (!Page.IsPostBack) txt_comm.Text = dr["note"].ToString();
 
                 }
                 dr.Close();
@@ -62,6 +62,7 @@ namespace edoc.edoc
 
         protected void Button1_Click(object sender, EventArgs e)
         {
+            if (!this.Button1.Enabled) return;
             HttpFileCollection uploadFiles = System.Web.HttpContext.Current.Request.Files;
             HttpPostedFile myFile = f1.PostedFile;
 
@@ -142,9 +143,11 @@ namespace edoc.edoc
             myCommand.Parameters.AddWithValue("@uid", UserHelper.GetUserId);
             myCommand.Parameters.AddWithValue("@id", Request.QueryString["id"]);
             myCommand.Parameters.AddWithValue("@mid", "0");
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            using (myConnection)
+            {
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
             
 
         }

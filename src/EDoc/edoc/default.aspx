@@ -3,9 +3,9 @@
     <asp:Repeater ID="rpt_topfolder" runat="server">
         <ItemTemplate>
             <div class="topfolder">
-                <h3><a href="docs.aspx?treeid=<%# Eval("id") %>"><%# Eval("foldername") %></a></h3>
+                <h3><a href="docs.aspx?treeid=<%# Eval("id") %>"><%# HttpUtility.HtmlEncode(Eval("foldername")) %></a></h3>
                 <asp:Repeater ID="rpt_sub" runat="server" DataSource='<%# GetSub(Eval("id")) %>'>
-                    <ItemTemplate><a class="subfolder" href="docs.aspx?treeid=<%# Eval("id") %>"><%# Eval("foldername") %></a> </ItemTemplate>
+                    <ItemTemplate><a class="subfolder" href="docs.aspx?treeid=<%# Eval("id") %>"><%# HttpUtility.HtmlEncode(Eval("foldername")) %></a> </ItemTemplate>
                 </asp:Repeater>
             </div>
         </ItemTemplate>

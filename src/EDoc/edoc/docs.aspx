@@ -1,7 +1,7 @@
 <%@ Page Language="C#" MasterPageFile="~/edoc/edoc.master" Inherits="edoc.edoc.docs" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
 <script>
-    function renameDoc(id, name) { var n = prompt('新文件名', name); if (n) $.get('ajax/doc_op.aspx', { id: id, t: 'rename', newname: n }, function () { location.reload(); }); }
+    function renameDoc(id, name) { var n = prompt('新文件名', name); if (n) $.get('ajax/doc_op.aspx', { id: id, t: 'rename', newname: encodeURIComponent(n) }, function () { location.reload(); }); }
     function delDoc(id) { if (confirm('删除此文档？')) $.get('ajax/doc_op.aspx', { id: id, t: 'del' }, function () { location.reload(); }); }
 </script>
 <table class="docs"><tr>
@@ -14,7 +14,7 @@
         <asp:Repeater ID="rpt_list" runat="server" OnItemDataBound="rpt_list_ItemDataBound">
             <ItemTemplate>
                 <tr class="doc">
-                    <td><a href="binn.ashx?id=<%# Eval("id") %>&guid=<%# Eval("guid") %>" target="_blank"><%# RemoveExt(Eval("filename")) %></a>.<%# Eval("ext") %></td>
+                    <td><a href="binn.ashx?id=<%# Eval("id") %>&guid=<%# Eval("guid") %>" target="_blank"><%# HttpUtility.HtmlEncode(RemoveExt(Eval("filename"))) %></a>.<%# Eval("ext") %></td>
                     <td><%# Eval("size", "{0:0.0}") %>K</td>
                     <td><asp:Label ID="lblusername" runat="server" /></td>
                     <td><asp:Label ID="lbl_createdate" runat="server" /></td>

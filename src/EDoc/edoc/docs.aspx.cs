@@ -160,7 +160,7 @@ namespace edoc.edoc
 
 
                 Label lblusername = e.Item.FindControl("lblusername") as Label;
-                lblusername.Text = rowv["username"].ToString();
+                lblusername.Text = HttpUtility.HtmlEncode(rowv["username"].ToString());
 
 
                 Label lbl_createdate = e.Item.FindControl("lbl_createdate") as Label;
@@ -217,7 +217,7 @@ namespace edoc.edoc
 
                         DataRow datarow = ds2.Tables[0].Rows[k];
 
-                        result1 = result1 + " /  <a href=docs.aspx?treeid=" + datarow["id"].ToString() + ">" + datarow["foldername"] + "</a>    ";
+                        result1 = result1 + " /  <a href=docs.aspx?treeid=" + datarow["id"].ToString() + ">" + HttpUtility.HtmlEncode(datarow["foldername"].ToString()) + "</a>    ";
 
                     }
 
@@ -271,7 +271,7 @@ namespace edoc.edoc
                 child = new TreeNode();
                 child.ImageUrl = "~/edoc/images/folder.png";
 
-                child.Text = dr["foldername"].ToString();
+                child.Text = HttpUtility.HtmlEncode(dr["foldername"].ToString());
                 child.ImageToolTip = dr["id"].ToString();
                 child.Value = dr["id"].ToString();
                 //设置URL属性

@@ -44,7 +44,7 @@ namespace edoc.edoc
             {
                 pl_unlogin.Visible = false;
                 pl_login.Visible = true;
-                lt_username.Text = UserHelper.GetUserName;
+                lt_username.Text = HttpUtility.HtmlEncode(UserHelper.GetUserName);
 
 
 
@@ -89,11 +89,11 @@ namespace edoc.edoc
             {
                 if (dr["id"].ToString() == treeid)
                 {
-                    sbNav.Append("<li><a href=docs.aspx?treeid=" + treeid + " class=sel>" + dr["foldername"] + "</a></li>");
+                    sbNav.Append("<li><a href=docs.aspx?treeid=" + treeid + " class=sel>" + HttpUtility.HtmlEncode(dr["foldername"].ToString()) + "</a></li>");
                 }
                 else
                 {
-                    sbNav.Append(@"<li><a href=docs.aspx?treeid=" + dr["id"] + @"  >" + dr["foldername"] + "</a></li>");
+                    sbNav.Append(@"<li><a href=docs.aspx?treeid=" + dr["id"] + @"  >" + HttpUtility.HtmlEncode(dr["foldername"].ToString()) + "</a></li>");
                 }
 
 

@@ -6,7 +6,7 @@
 </script>
     <asp:Repeater ID="rpt_comm" runat="server">
         <ItemTemplate>
-            <div class="comm"><b><%# Eval("username") %></b> <%# Eval("adddate", "{0:yyyy-MM-dd HH:mm}") %> 评分 <%# Eval("point") %>
+            <div class="comm"><b><%# HttpUtility.HtmlEncode(Eval("username")) %></b> <%# Eval("adddate", "{0:yyyy-MM-dd HH:mm}") %> 评分 <%# Eval("point") %>
                 <a href="#" onclick="delComm(<%# Eval("id") %>); return false;">删除</a>
                 <p><%# Eval("comments") %></p></div>
         </ItemTemplate>

@@ -24,7 +24,7 @@ namespace edoc.edoc
                     hl_addright.Visible = true;
                     string url = "foldersecrityadd.aspx?treeid=" + treeid + "&roletype=" + Request.QueryString["roletype"];
                     this.hl_addright.NavigateUrl = "#";
-                    hl_addright.Attributes.Add("onclick", "openPop('" + url + "'); return false;");
+                    hl_addright.Attributes.Add("onclick", "openPop('" + HttpUtility.JavaScriptStringEncode(url) + "'); return false;");
 
                 }
                 else

@@ -10,11 +10,11 @@
     <td class="main">
         <div class="path"><asp:Label ID="lbl_currentpath" runat="server" /></div>
         <asp:DataList ID="dl_topcategory" runat="server" RepeatColumns="6" RepeatDirection="Horizontal">
-            <ItemTemplate><a class="folder" href="picgallery.aspx?treeid=<%# Eval("treeid") %>"><%# Eval("foldername") %></a></ItemTemplate>
+            <ItemTemplate><a class="folder" href="picgallery.aspx?treeid=<%# Eval("treeid") %>"><%# HttpUtility.HtmlEncode(Eval("foldername")) %></a></ItemTemplate>
         </asp:DataList>
         <asp:DataList ID="dl_files" runat="server" RepeatColumns="4" RepeatDirection="Horizontal">
             <ItemTemplate>
-                <a class="pic" href="preview.aspx?id=<%# Eval("id") %>&treeid=<%# Eval("treeid") %>"><img src="previewimg.ashx?id=<%# Eval("id") %>" alt="" /><br /><%# RemoveExt(Eval("filename")) %></a>
+                <a class="pic" href="preview.aspx?id=<%# Eval("id") %>&treeid=<%# Eval("treeid") %>"><img src="previewimg.ashx?id=<%# Eval("id") %>" alt="" /><br /><%# HttpUtility.HtmlEncode(RemoveExt(Eval("filename"))) %></a>
             </ItemTemplate>
         </asp:DataList>
         <cc1:CollectionPager ID="cp1" runat="server" PageSize="12" />

@@ -22,9 +22,9 @@ namespace edoc.edoc
             if (dr.HasRows)
             {
                 lbl_img.Text = "<img class=theimg src=binn.ashx?id=" + dr["id"] + "&guid=" + dr["guid"] + " />";
-                lbl_note.Text = dr["note"].ToString();
-                lbl_filename.Text = dr["filename"].ToString(); 
-                lbl_username.Text = dr["username"].ToString();
+                lbl_note.Text = HttpUtility.HtmlEncode(dr["note"].ToString());
+                lbl_filename.Text = HttpUtility.HtmlEncode(dr["filename"].ToString()); 
+                lbl_username.Text = HttpUtility.HtmlEncode(dr["username"].ToString());
                 lbl_createdate.Text = DateTime.Parse(dr["createdate"].ToString()).ToString("yyyy-MM-dd HH:mm");
                 lbl_source.Text = "<a target=_blank href=binn.ashx?id=" + dr["id"] + "&guid=" + dr["guid"] + " />原始图片</a>";
 

@@ -14,7 +14,12 @@ namespace edoc.edoc
             int.TryParse(context.Request.QueryString["id"], out id);
             string str = @" select previewdocs from edoc_docs where id=" + id;
             System.Data.SqlClient.SqlDataReader dr = DBHelper.Instance.ExeDataReader(str);
-            dr.Read();
+            if (!dr.Read() || dr.IsDBNull(0))
+            {
+                dr.Close();
+                context.Response.StatusCode = 404;
+                return;
+            }
             byte[] picBytes = (byte[])dr["previewdocs"];//生成的缩略图作流的输出
             dr.Close();
             context.Response.BinaryWrite(picBytes);

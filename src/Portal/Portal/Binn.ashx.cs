@@ -25,17 +25,15 @@ namespace Portal.Portal
             int docId;
             int.TryParse(id, out docId);
 
-            if (string.IsNullOrEmpty(table))
-            {
-                string treeid = DBHelper.Instance.ExeScalar(" select treeid from edoc_docs where id=" + docId).ToString();
-                PageSecurity ps = new PageSecurity(int.Parse(treeid));
+            // an earlier version (docs_logs) is read under the rights of its document's folder
+            string treeid = DBHelper.Instance.ExeScalar(" select treeid from edoc_docs where id=" + (table == "" ? docId.ToString() : "(select docid from docs_logs where id=" + docId + ")")).ToString();
+            PageSecurity ps = new PageSecurity(int.Parse(treeid));
 
-                bool maytreereadnode = ps.MayReadTree;
-                if (maytreereadnode == false)
-                {
-                    System.Web.HttpContext.Current.Server.TransferRequest("../deny.aspx");
-                    return;
-                }
+            bool maytreereadnode = ps.MayReadTree;
+            if (maytreereadnode == false)
+            {
+                System.Web.HttpContext.Current.Server.TransferRequest("../deny.aspx");
+                return;
             }
 
 
@@ -82,7 +80,7 @@ namespace Portal.Portal
 
             if (table != "")
             {
-                if (!Regex.IsMatch(table ?? "", "^[A-Za-z0-9_]+$"))
+                if (table != "docs_logs")
                     return;
 
                 cmd = " select * from "+table+" where id=" + docId;
@@ -90,8 +88,11 @@ namespace Portal.Portal
 
             SqlDataReader dr = DBHelper.Instance.ExeDataReader(cmd);
 
-            dr.Read();
-
+            if (!dr.Read())
+            {
+                dr.Close();
+                return;
+            }
 
 
             string contenttype = dr["contenttype"].ToString();

@@ -34,7 +34,7 @@ namespace Portal.Portals
                 strRightItems = strRightItems + li.Value + "#";
             }
             string js = "";
-            js = "<script>parent.SetUser('" + strRightItems + "'); var index = parent.layer.getFrameIndex(window.name);parent.layer.close(index);</script>";
+            js = "<script>parent.SetUser('" + HttpUtility.JavaScriptStringEncode(strRightItems) + "'); var index = parent.layer.getFrameIndex(window.name);parent.layer.close(index);</script>";
             Page.RegisterStartupScript("returnvalue", js);
 
         }
@@ -53,7 +53,7 @@ namespace Portal.Portals
             BhMover1.LeftItems.Clear();
             BhMover1.RightItems.Clear();
 
-            if (searchkey.Length > 30) searchkey = searchkey.Substring(0, 29);
+            if (searchkey.Length > 30) searchkey = searchkey.Substring(0, 30);
 
             if (Request.QueryString["type"] == "group")
             {

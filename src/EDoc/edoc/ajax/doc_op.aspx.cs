@@ -19,7 +19,7 @@ namespace edoc.edoc.ajax
 
             if (t == "del")
             {
-                if (!this.Page.IsPostBack)
+                // the owner, or a designer of its folder, whether the request is a get or a post
                 {
 
                     string treeid = "0";
@@ -68,7 +68,9 @@ namespace edoc.edoc.ajax
             else if (t == "rename")
             {
                 string newname = Server.UrlDecode(Request["newname"]);
-                if (newname!="")
+                System.Data.DataTable doc = DBHelper.Instance.ExeDataSet(" select treeid,uid from edoc_docs where id=" + id).Tables[0];
+                bool mayrename = doc.Rows.Count > 0 && (UserHelper.GetUserId == int.Parse(doc.Rows[0]["uid"].ToString()) || new PageSecurity(int.Parse(doc.Rows[0]["treeid"].ToString())).MayDesignTree);
+                if (!string.IsNullOrEmpty(newname) && mayrename)
                 {
                     DBHelper.Instance.ExeNonquery(" update edoc_docs set filename='" + (newname ?? "").Replace("'", "''") + "' where id=" + id);
                 }
