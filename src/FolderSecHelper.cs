@@ -411,6 +411,7 @@ public class FolderSecHelper
                                };
 
         DBHelper.Instance.ExeNonquery(strSql, parm);
+        HttpContext.Current.Cache.Remove("portal_tabs");
 
  
     }
@@ -420,8 +421,8 @@ public class FolderSecHelper
 
 
         string strSql = @"      
-      insert into portal_tabs (tabname,accessroles,taborder,istop,url,target,rewritename) 
-     values(@tabname,@accessroles,@taborder,@istop,@url,@target,@rewritename) 
+      insert into portal_tabs (tabname,accessroles,taborder,istop,url,target,rewritename,newtabid) 
+     values(@tabname,@accessroles,@taborder,@istop,@url,@target,@rewritename,@newtabid) 
     select scope_identity()
     ";
 
@@ -444,6 +445,7 @@ public class FolderSecHelper
                                };
 
         object tabid = DBHelper.Instance.ExeScalar(strSql, parm);
+        HttpContext.Current.Cache.Remove("portal_tabs");
 
         return tabid;
     }
@@ -610,6 +612,7 @@ cachetime=@cachetime where id=@id;
         string sql = " delete from  portal_modules  where moduleid=@moduleid";
 
         DBHelper.Instance.ExeNonquery(sql, new SqlParameter[] { new SqlParameter("@moduleid", moduleId) });
+        HttpContext.Current.Cache.Remove("v_modules");
 
 
     }

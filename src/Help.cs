@@ -14,14 +14,14 @@ public class Helper
 {
     public static string GetFileName(string url)
     {
-        string utUrl = url;
+        string utUrl = HttpContext.Current.Server.UrlDecode(url);
         if (string.IsNullOrEmpty(utUrl))
         {
             return "";
         }
         else
         {
-            return utUrl.Substring(HttpContext.Current.Server.UrlDecode(utUrl).LastIndexOf("/") + 1);
+            return utUrl.Substring(utUrl.LastIndexOf("/") + 1);
         }
 
     }
@@ -254,16 +254,11 @@ public class Helper
         Process1.StartInfo.Arguments = "x -t -o+ -p-  " + QuoteArgument(strFileName) + " " + QuoteArgument(filename);
 
         Process1.Start();
-        while (!Process1.HasExited)
-            return true;
-        if (Process1.HasExited == true)
-        {
-            return false;
-        }
-        else
-        {
-            return true;
-        }
+        // true once the extraction has finished without error
+        Process1.WaitForExit();
+        bool extracted = Process1.ExitCode == 0;
+        Process1.Dispose();
+        return extracted;
     }
 
     private static string QuoteArgument(string value)
@@ -284,7 +279,7 @@ public class Helper
     /// <returns></returns>
     public static string[] SearchFolder(string dir)
     {
-        string[] Split = Directory.GetDirectories(HttpContext.Current.Server.MapPath("~/qs/"), "*", SearchOption.AllDirectories);
+        string[] Split = Directory.GetDirectories(HttpContext.Current.Server.MapPath(dir), "*", SearchOption.AllDirectories);
         return Split;
     }
 
@@ -295,7 +290,7 @@ public class Helper
     /// <returns></returns>
     public static string[] SearchFile(string dir)
     {
-        string[] Split = Directory.GetFiles(HttpContext.Current.Server.MapPath("~/qs/"), "*", SearchOption.AllDirectories);
+        string[] Split = Directory.GetFiles(HttpContext.Current.Server.MapPath(dir), "*", SearchOption.AllDirectories);
         return Split;
     }
 
@@ -373,6 +368,7 @@ public class Helper
             string[] IN_STR = username.Split(new Char[] { '\\' });
             //存储查询到的 AD 记录  
             System.DirectoryServices.SearchResultCollection objADResult = FindADName(IN_STR[1]);
+            using (objADResult)
             foreach (System.DirectoryServices.SearchResult objResult in objADResult)
             {
                 try

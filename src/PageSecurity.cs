@@ -44,6 +44,7 @@ public class PageSecurity
         {
             //not authenticated so only readRoles works
             this.MayReadTree = Array.IndexOf(readRoles, "everyone") != -1;
+            this.MayWriteTree = false;
 
 
             return;

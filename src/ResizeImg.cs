@@ -22,7 +22,7 @@ public class ResizeImg
                     canvas.DrawImage(oldimage, new Rectangle(new Point(0, 0), newSize));
                     MemoryStream m = new MemoryStream();
                     newImage.Save(m, System.Drawing.Imaging.ImageFormat.Jpeg);
-                    return m.GetBuffer();
+                    return m.ToArray();
                 }
             }
         }

@@ -45,7 +45,7 @@ using System.Net;
 
          foreach (DataRow dr in ds.Tables[0].Rows)
          {
-             lb_dept.Text = lb_dept.Text + "    <li><a href=# rel=" + dr["catname"] + ">" + dr["catname"] + "</a></li>";
+             lb_dept.Text = lb_dept.Text + "    <li><a href=# rel=\"" + HttpUtility.HtmlAttributeEncode(dr["catname"].ToString()) + "\">" + HttpUtility.HtmlEncode(dr["catname"].ToString()) + "</a></li>";
          }
      }
 
@@ -66,7 +66,7 @@ using System.Net;
         //从配置中读取IP地址
         string IP = Helper.ReadConfigValue(xm, "ip").ToString();
         //从文件中读取端口
-        int Port = int.Parse(Helper.ReadConfigValue(xm, "port").ToString());
+        int Port = enable ? int.Parse(Helper.ReadConfigValue(xm, "port").ToString()) : 0;
         string ProxyUserName = Helper.ReadConfigValue(xm, "proxyusername").ToString();
         string ProxyPassword = Helper.ReadConfigValue(xm, "proxypassword").ToString();
 
