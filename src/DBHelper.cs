@@ -53,3 +53,7 @@ public class DBHelper
         return CreateCommand(sql, parms, CommandType.Text).ExecuteReader(CommandBehavior.CloseConnection);
     }
 }
+
+namespace DNHelper
+{
+}

@@ -118,7 +118,7 @@ namespace edoc.edoc
 
 
 
-            sql = Helper2.PrepareSql(sql, currentpage, int.Parse(hf_pagesize.Value), ref pagesize);
+            sql = Helper.PrepareSql(sql, currentpage, int.Parse(hf_pagesize.Value), ref pagesize);
             DataSet ds = DBHelper.Instance.ExeDataSet(sql);
 
 
