@@ -34,24 +34,22 @@ public class FolderSecHelper
 
 
         ArrayList alreadRoles = new ArrayList();
-        ArrayList alweiteRoles = new ArrayList();
+        ArrayList alwriteRoles = new ArrayList();
         ArrayList aldesignRoles = new ArrayList();
 
         ArrayList alreadUsers = new ArrayList();
-        ArrayList alweiteUsers = new ArrayList();
+        ArrayList alwriteUsers = new ArrayList();
         ArrayList aldesignUsers = new ArrayList();
 
 
-        DataView dv = new DataView();
-
-            dv = GetFolderSecurityRoles(treeid);
-            foreach (DataRowView tabInfoRow in dv)
+        DataView dv = GetFolderSecurityRoles(treeid);
+            foreach (DataRowView securityRow in dv)
             {
 
-                string roletype = tabInfoRow["roletype"].ToString();
-                string name = tabInfoRow["name"].ToString().ToLower();
+                string roletype = securityRow["roletype"].ToString();
+                string name = securityRow["name"].ToString().ToLower();
 
-                if (tabInfoRow["attribute"].ToString() == "group")
+                if (securityRow["attribute"].ToString() == "group")
                 {
                     if (roletype == "0")
                     {
@@ -61,7 +59,7 @@ public class FolderSecHelper
                     if (roletype == "1")
                     {
                         // can edit roles  can read
-                        alweiteRoles.Add(name);
+                        alwriteRoles.Add(name);
                     }
                     if (roletype == "2")
                     {
@@ -79,7 +77,7 @@ public class FolderSecHelper
                     if (roletype == "1")
                     {
                         // can edit roles  can read
-                        alweiteUsers.Add(name);
+                        alwriteUsers.Add(name);
                     }
                     if (roletype == "2")
                     {
@@ -92,11 +90,11 @@ public class FolderSecHelper
             }
 
             _readRoles  = (string[])alreadRoles.ToArray(typeof(string));
-            _writeRoles   = (string[])alweiteRoles.ToArray(typeof(string));
+            _writeRoles   = (string[])alwriteRoles.ToArray(typeof(string));
             _designRoles   = (string[])aldesignRoles.ToArray(typeof(string));
 
              _readUsers   = (string[])alreadUsers.ToArray(typeof(string));
-             _writeUsers   = (string[])alweiteUsers.ToArray(typeof(string));
+             _writeUsers   = (string[])alwriteUsers.ToArray(typeof(string));
              _designUsers   = (string[])aldesignUsers.ToArray(typeof(string));
             
 
@@ -579,14 +577,14 @@ cachetime=@cachetime where id=@id;
     {
         string sql = @" SELECT     MAX(moduleorder)  FROM         portal_modules ";
 
-        object j = DBHelper.Instance.ExeScalar(sql);
-        if (j == null || j == DBNull.Value)
+        object max = DBHelper.Instance.ExeScalar(sql);
+        if (max == null || max == DBNull.Value)
         {
             return 0;
         }
         else
         {
-            return int.Parse(j.ToString());
+            return int.Parse(max.ToString());
         }
     }
 

@@ -14,14 +14,14 @@ public class Helper
 {
     public static string GetFileName(string url)
     {
-        string utUrl = HttpContext.Current.Server.UrlDecode(url);
-        if (string.IsNullOrEmpty(utUrl))
+        string decodedUrl = HttpContext.Current.Server.UrlDecode(url);
+        if (string.IsNullOrEmpty(decodedUrl))
         {
             return "";
         }
         else
         {
-            return utUrl.Substring(utUrl.LastIndexOf("/") + 1);
+            return decodedUrl.Substring(decodedUrl.LastIndexOf("/") + 1);
         }
 
     }
@@ -246,18 +246,18 @@ public class Helper
     {
 
 
-        System.Diagnostics.Process Process1 = new System.Diagnostics.Process();
+        System.Diagnostics.Process process = new System.Diagnostics.Process();
 
-        Process1.StartInfo.FileName = System.Web.Configuration.WebConfigurationManager.AppSettings["RarPath"];
+        process.StartInfo.FileName = System.Web.Configuration.WebConfigurationManager.AppSettings["RarPath"];
 
         Directory.CreateDirectory(filename);
-        Process1.StartInfo.Arguments = "x -t -o+ -p-  " + QuoteArgument(strFileName) + " " + QuoteArgument(filename);
+        process.StartInfo.Arguments = "x -t -o+ -p-  " + QuoteArgument(strFileName) + " " + QuoteArgument(filename);
 
-        Process1.Start();
+        process.Start();
         // true once the extraction has finished without error
-        Process1.WaitForExit();
-        bool extracted = Process1.ExitCode == 0;
-        Process1.Dispose();
+        process.WaitForExit();
+        bool extracted = process.ExitCode == 0;
+        process.Dispose();
         return extracted;
     }
 
@@ -279,8 +279,7 @@ public class Helper
     /// <returns></returns>
     public static string[] SearchFolder(string dir)
     {
-        string[] Split = Directory.GetDirectories(HttpContext.Current.Server.MapPath(dir), "*", SearchOption.AllDirectories);
-        return Split;
+        return Directory.GetDirectories(HttpContext.Current.Server.MapPath(dir), "*", SearchOption.AllDirectories);
     }
 
     /// <summary>
@@ -290,16 +289,13 @@ public class Helper
     /// <returns></returns>
     public static string[] SearchFile(string dir)
     {
-        string[] Split = Directory.GetFiles(HttpContext.Current.Server.MapPath(dir), "*", SearchOption.AllDirectories);
-        return Split;
+        return Directory.GetFiles(HttpContext.Current.Server.MapPath(dir), "*", SearchOption.AllDirectories);
     }
 
     public static string GetUserName(string strUser)
     {
-        string strUTUser = strUser;
-
         string strRetUser = "";
-        strRetUser = strUTUser.Substring(strUTUser.IndexOf("\\"), strUTUser.Length - strUTUser.IndexOf("\\"));
+        strRetUser = strUser.Substring(strUser.IndexOf("\\"), strUser.Length - strUser.IndexOf("\\"));
         strRetUser = strRetUser.Replace("\\", "");
         return strRetUser;
     }
@@ -309,12 +305,12 @@ public class Helper
     {
         //定义 DirectoryEntry 
         System.DirectoryServices.DirectoryEntry objDE = GetDirectoryEntry();
-        string strOUTUserID = "";
+        string accountName = "";
         //定义查询中的过滤字符串
         if (string.IsNullOrEmpty(UserID))
-            strOUTUserID = "*";
+            accountName = "*";
         else
-            strOUTUserID = UserID.Replace("quaderix\\", "");
+            accountName = UserID.Replace("quaderix\\", "");
         try
         {
             //创建过滤器   
@@ -327,7 +323,7 @@ public class Helper
             }
             else
             {
-                objSearcher.Filter = "(SAMAccountName=" + EscapeLdapValue(strOUTUserID) + ")";
+                objSearcher.Filter = "(SAMAccountName=" + EscapeLdapValue(accountName) + ")";
             }
             //执行查询
             System.DirectoryServices.SearchResultCollection objResult = objSearcher.FindAll();
@@ -365,9 +361,9 @@ public class Helper
         if (System.Web.HttpContext.Current.Session[username] == null)
         {
 
-            string[] IN_STR = username.Split(new Char[] { '\\' });
+            string[] domainAndName = username.Split(new Char[] { '\\' });
             //存储查询到的 AD 记录  
-            System.DirectoryServices.SearchResultCollection objADResult = FindADName(IN_STR[1]);
+            System.DirectoryServices.SearchResultCollection objADResult = FindADName(domainAndName[1]);
             using (objADResult)
             foreach (System.DirectoryServices.SearchResult objResult in objADResult)
             {

@@ -149,44 +149,44 @@ public class ScanFile
         }
         string phyFolder = HttpContext.Current.Server.MapPath(virFolder);
         ScanFileCollection FolderInfo = new ScanFileCollection();
-        DirectoryInfo D = new DirectoryInfo(phyFolder);
-        FileSystemInfo[] phyFsInfo = D.GetFileSystemInfos();
+        DirectoryInfo directory = new DirectoryInfo(phyFolder);
+        FileSystemInfo[] phyFsInfo = directory.GetFileSystemInfos();
 
 
-        foreach (FileSystemInfo resMenu in phyFsInfo)
+        foreach (FileSystemInfo entry in phyFsInfo)
         {
             try
             {
 
                 ScanFileInfo fileInfo = new ScanFileInfo();
                 string phyName = "";
-                if (resMenu is DirectoryInfo)
+                if (entry is DirectoryInfo)
                 {
-                    fileInfo.FolderName = phyName = resMenu.Name;
+                    fileInfo.FolderName = phyName = entry.Name;
                     string[] subdir = Directory.GetDirectories(phyFolder + "\\" + phyName);
 
                     i = subdir.Length;
                     fileInfo.VirtualPath = virFolder + "/" + phyName;
-                    fileInfo.PhyPath = resMenu.FullName;
+                    fileInfo.PhyPath = entry.FullName;
                     fileInfo.SubFolderCount = i;
                     fileInfo.IsFolder = true;
                     fileInfo.Ext = "elfolder" ;
                 }
                 else
                 {
-                    fileInfo.FolderName = phyName = resMenu.Name;
+                    fileInfo.FolderName = phyName = entry.Name;
                     i = 0;
                     fileInfo.VirtualPath = virFolder + "/" + phyName;
-                    fileInfo.PhyPath = resMenu.FullName;
+                    fileInfo.PhyPath = entry.FullName;
                     fileInfo.SubFolderCount = i;
                     fileInfo.IsFolder = false;
-                    if (string.IsNullOrEmpty(resMenu.Extension))
+                    if (string.IsNullOrEmpty(entry.Extension))
                     {
                         fileInfo.Ext = string.Empty;
                     }
                     else
                     {
-                        fileInfo.Ext = resMenu.Extension;
+                        fileInfo.Ext = entry.Extension;
                     }
                 }
                 FolderInfo.Add(fileInfo);

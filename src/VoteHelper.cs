@@ -10,9 +10,9 @@ using System.Net;
  {
      public static bool EnableWebMgrFile()
      {
-         DataTable xm = Helper.ReadConfigXml("~/app_data/tool.xml");
+         DataTable config = Helper.ReadConfigXml("~/app_data/tool.xml");
 
-         string enable = Helper.ReadConfigValue(xm,"enableWebMgrFile").ToString();
+         string enable = Helper.ReadConfigValue(config,"enableWebMgrFile").ToString();
 
          if (enable == "0") return false;
          else return true;
@@ -20,9 +20,9 @@ using System.Net;
 
      public static bool EnableWebMgrDatabase()
      {
-         DataTable xm = Helper.ReadConfigXml("~/app_data/tool.xml");
+         DataTable config = Helper.ReadConfigXml("~/app_data/tool.xml");
 
-         string enable = Helper.ReadConfigValue(xm, "enableWebMgrDatabase").ToString();
+         string enable = Helper.ReadConfigValue(config, "enableWebMgrDatabase").ToString();
 
          if (enable == "0") return false;
          else return true;
@@ -30,9 +30,9 @@ using System.Net;
 
      public static bool EnableResetPassword()
      {
-         DataTable xm = Helper.ReadConfigXml("~/app_data/tool.xml");
+         DataTable config = Helper.ReadConfigXml("~/app_data/tool.xml");
 
-         string enable = Helper.ReadConfigValue(xm, "enableResetPassword").ToString();
+         string enable = Helper.ReadConfigValue(config, "enableResetPassword").ToString();
 
          if (enable == "0") return false;
          else return true;
@@ -59,16 +59,16 @@ using System.Net;
     {
         Stream streamResponse = null;
 
-        DataTable xm = Helper.ReadConfigXml("~/app_data/proxy.xml");
+        DataTable config = Helper.ReadConfigXml("~/app_data/proxy.xml");
 
         //读取配置文件proxy.xml看看是否启用代理
-        Boolean enable = Helper.ReadConfigValue(xm, "isuseproxy").ToString() == "1" ? true : false;
+        Boolean enable = Helper.ReadConfigValue(config, "isuseproxy").ToString() == "1";
         //从配置中读取IP地址
-        string IP = Helper.ReadConfigValue(xm, "ip").ToString();
+        string IP = Helper.ReadConfigValue(config, "ip").ToString();
         //从文件中读取端口
-        int Port = enable ? int.Parse(Helper.ReadConfigValue(xm, "port").ToString()) : 0;
-        string ProxyUserName = Helper.ReadConfigValue(xm, "proxyusername").ToString();
-        string ProxyPassword = Helper.ReadConfigValue(xm, "proxypassword").ToString();
+        int Port = enable ? int.Parse(Helper.ReadConfigValue(config, "port").ToString()) : 0;
+        string ProxyUserName = Helper.ReadConfigValue(config, "proxyusername").ToString();
+        string ProxyPassword = Helper.ReadConfigValue(config, "proxypassword").ToString();
 
 
         if (enable)
@@ -78,18 +78,18 @@ using System.Net;
                 Credentials = new NetworkCredential(ProxyUserName, ProxyPassword),
                 BypassProxyOnLocal = true
             };
-            WebRequest request1 = WebRequest.Create(url);
-            request1.Timeout = 60000;
-            HttpWebResponse response1 = (HttpWebResponse)request1.GetResponse();
-            streamResponse = response1.GetResponseStream();
+            WebRequest request = WebRequest.Create(url);
+            request.Timeout = 60000;
+            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            streamResponse = response.GetResponseStream();
         }
         else
         {
             //不启用代理
-            WebRequest request1 = WebRequest.Create(url);
-            request1.Credentials = CredentialCache.DefaultCredentials;
-            HttpWebResponse response1 = (HttpWebResponse)request1.GetResponse();
-            streamResponse = response1.GetResponseStream();
+            WebRequest request = WebRequest.Create(url);
+            request.Credentials = CredentialCache.DefaultCredentials;
+            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            streamResponse = response.GetResponseStream();
         }
 
         return streamResponse;

@@ -29,8 +29,7 @@ namespace Portal.Portal
             string treeid = DBHelper.Instance.ExeScalar(" select treeid from edoc_docs where id=" + (table == "" ? docId.ToString() : "(select docid from docs_logs where id=" + docId + ")")).ToString();
             PageSecurity ps = new PageSecurity(int.Parse(treeid));
 
-            bool maytreereadnode = ps.MayReadTree;
-            if (maytreereadnode == false)
+            if (ps.MayReadTree == false)
             {
                 System.Web.HttpContext.Current.Server.TransferRequest("../deny.aspx");
                 return;
@@ -54,13 +53,13 @@ namespace Portal.Portal
         }
 
         /// <summary>
-        /// 打开任一文档,独立调用.IsOpenInBroswer=true,表示IE类的浏览器打开（非迅雷类工具）
+        /// 打开任一文档,独立调用.IsOpenInBrowser=true,表示IE类的浏览器打开（非迅雷类工具）
         /// </summary>
         /// <param name="context"></param>
         /// <param name="id"></param>
         /// <param name="guid"></param>
-        /// <param name="isOpenInBroswer"></param>
-        public void ProcessDoc(HttpContext context, string id, string guid, bool isOpenInBroswer, string table)
+        /// <param name="isOpenInBrowser"></param>
+        public void ProcessDoc(HttpContext context, string id, string guid, bool isOpenInBrowser, string table)
         {
 
 
@@ -96,13 +95,13 @@ namespace Portal.Portal
 
 
             string contenttype = dr["contenttype"].ToString();
-            int dcouemntlength = int.Parse(dr["length"].ToString());
+            int documentLength = int.Parse(dr["length"].ToString());
             byte[] fileBuffer = (byte[])dr["docs"];
 
             context.Response.Charset = "utf-8";
             context.Response.ContentType = contenttype;
 
-            if (isOpenInBroswer)
+            if (isOpenInBrowser)
             {
                 context.Response.AddHeader("Content-Disposition", "inline;filename=" + HttpUtility.UrlEncode(Encoding.UTF8.GetBytes(dr["filename"].ToString())));
             }

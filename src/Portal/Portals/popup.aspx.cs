@@ -48,8 +48,8 @@ namespace Portal.Portals
 
         private void SearchAD(string searchkey,string  type)
         {
-            string str = "";
-            string str2 = "";
+            string text = "";
+            string value = "";
             BhMover1.LeftItems.Clear();
             BhMover1.RightItems.Clear();
 
@@ -72,11 +72,11 @@ namespace Portal.Portals
 
                 foreach (DataRow dr in ds.Tables[0].Rows)
                 {
-                    str = dr["name"].ToString();
-                    str2 = dr["name"].ToString();
+                    text = dr["name"].ToString();
+                    value = dr["name"].ToString();
                   
 
-                    BhMover1.LeftItems.Add(new ListItem(str, str2));
+                    BhMover1.LeftItems.Add(new ListItem(text, value));
                 }
 
                 
@@ -98,11 +98,11 @@ namespace Portal.Portals
 
                 foreach (DataRow dr in ds.Tables[0].Rows)
                 {
-                    str = dr["DisplayName"].ToString()  + dr["username"].ToString()  + "（"+dr["Department"] +"）";
-                    str2 = dr["username"].ToString(); 
+                    text = dr["DisplayName"].ToString()  + dr["username"].ToString()  + "（"+dr["Department"] +"）";
+                    value = dr["username"].ToString(); 
                  
 
-                    BhMover1.LeftItems.Add(new ListItem(str, str2));
+                    BhMover1.LeftItems.Add(new ListItem(text, value));
                 }
 
             }
