@@ -82,20 +82,20 @@ namespace edoc.edoc
 
         public void InitBreadMenu()
         {
-            string selectfoldername = "0";
+            string selecttreeid = "0";
 
             if (_treeid != null)
-                selectfoldername = _treeid;
+                selecttreeid = _treeid;
 
-            string sql = @" select  foldername, parentid as pid, id as treeid from v_folder where parentid=" + selectfoldername;
+            string sql = @" select  foldername, parentid as pid, id as treeid from v_folder where parentid=" + selecttreeid;
 
-            sql = sql + "  select path from edoc_folder where id=" + selectfoldername;
+            sql = sql + "  select path from edoc_folder where id=" + selecttreeid;
 
             DataSet ds = DBHelper.Instance.ExeDataSet(sql);
 
 
 
-            if (selectfoldername == "0")
+            if (selecttreeid == "0")
             {
                 lbl_currentpath.Text = "  <a href=picgallery.aspx>公司图片库</a>";
             }
@@ -115,20 +115,20 @@ namespace edoc.edoc
 
                     string idlist = "-1" + path + "-1";
 
-                    string result1 = " <a href=picgallery.aspx>总公司文档</a> ";
-                    string sql2 = " select id,foldername   from  v_folder  where id in (" + idlist + ") order by id asc  ";
-                    DataSet ds2 = DBHelper.Instance.ExeDataSet(sql2);
+                    string breadcrumb = " <a href=picgallery.aspx>总公司文档</a> ";
+                    string pathSql = " select id,foldername   from  v_folder  where id in (" + idlist + ") order by id asc  ";
+                    DataSet pathDs = DBHelper.Instance.ExeDataSet(pathSql);
 
-                    for (int j = ds2.Tables[0].Rows.Count, k = 0; k < j; k++)
+                    for (int j = pathDs.Tables[0].Rows.Count, k = 0; k < j; k++)
                     {
 
-                        DataRow datarow = ds2.Tables[0].Rows[k];
+                        DataRow datarow = pathDs.Tables[0].Rows[k];
 
-                        result1 = result1 + " &nbsp;>&nbsp;  <a href=picgallery.aspx?treeid=" + datarow["id"].ToString() + ">" + HttpUtility.HtmlEncode(datarow["foldername"].ToString()) + "</a>    ";
+                        breadcrumb = breadcrumb + " &nbsp;>&nbsp;  <a href=picgallery.aspx?treeid=" + datarow["id"].ToString() + ">" + HttpUtility.HtmlEncode(datarow["foldername"].ToString()) + "</a>    ";
 
                     }
 
-                    lbl_currentpath.Text = lbl_currentpath.Text + result1;
+                    lbl_currentpath.Text = lbl_currentpath.Text + breadcrumb;
 
 
 
@@ -155,8 +155,7 @@ namespace edoc.edoc
         public static void CreateTreeViewRecursive(TreeView tv, DataTable dataSource,
                                         int parentid, string url, int level)
         {
-            DataTable temp = new DataTable();
-            temp = dataSource.Copy();
+            DataTable temp = dataSource.Copy();
 
             CreateTreeViewRecursive(tv.Nodes[0].ChildNodes, temp,
                                     parentid, "~/edoc/picgallery.aspx", level);

@@ -18,7 +18,6 @@ namespace edoc.edoc
         {
             int uid = UserHelper.GetUserId;
             int cpage = 1;
-            int allpage = 0;
             if (Request.QueryString["currentpage"] != null)
             {
                 cpage = int.Parse(Request.QueryString["currentpage"]);

@@ -133,7 +133,7 @@ namespace edoc.edoc
             }
             
             string sqlupdate = " update edoc_folder set  parentid=" + parentIdValue + "  where id=" + treeid;
-            object returndb = DBHelper.Instance.ExeScalar(sqlupdate);
+            DBHelper.Instance.ExeScalar(sqlupdate);
 
             string path = parentpath + treeid + ".";
             string sqlpathupdate = " update edoc_folder set   path=replace(path,@oldpath,@path)";

@@ -43,8 +43,7 @@ namespace edoc.edoc
                 else
                 {
                     PageSecurity p = new PageSecurity(int.Parse(treeid));
-                    bool mayEdit = p.MayDesignTree;
-                    if (mayEdit == false)
+                    if (p.MayDesignTree == false)
                     {
                         this.Button1.Text = "无权更新";
                         this.Button1.Enabled = false;
@@ -63,13 +62,12 @@ namespace edoc.edoc
         protected void Button1_Click(object sender, EventArgs e)
         {
             if (!this.Button1.Enabled) return;
-            HttpFileCollection uploadFiles = System.Web.HttpContext.Current.Request.Files;
             HttpPostedFile myFile = f1.PostedFile;
 
-            string ext1 = System.IO.Path.GetExtension(myFile.FileName);
-            if (!this.lbl_allow.Text.Contains(ext1.ToLower()))
+            string ext = System.IO.Path.GetExtension(myFile.FileName);
+            if (!this.lbl_allow.Text.Contains(ext.ToLower()))
             {
-                Helper.Result(this, "禁止上传" + ext1 + "类型的文件");
+                Helper.Result(this, "禁止上传" + ext + "类型的文件");
 
             }
             else if (myFile.FileName != "")
@@ -98,7 +96,7 @@ namespace edoc.edoc
             string file_userName = UserHelper.GetUserName;
 
             byte[] file_docs = new byte[file_contentLength];
-            float m = file_contentLength / 1024f;
+            float sizeInKb = file_contentLength / 1024f;
             f.InputStream.Read(file_docs, 0, file_contentLength);
 
             System.Data.SqlClient.SqlConnection myConnection = new System.Data.SqlClient.SqlConnection(Helper.GetCon());
@@ -137,7 +135,7 @@ namespace edoc.edoc
             myCommand.Parameters.Add(note);
             
             System.Data.SqlClient.SqlParameter size = new System.Data.SqlClient.SqlParameter("@size", SqlDbType.Float);
-            size.Value = m;
+            size.Value = sizeInKb;
             myCommand.Parameters.Add(size);
 
             myCommand.Parameters.AddWithValue("@uid", UserHelper.GetUserId);

@@ -100,7 +100,7 @@ namespace edoc.edoc
         {
 
             int currentpage = 1;
-            int pagesize = 0;
+            int total = 0;
           
             if (Request.QueryString["currentpage"] != null)
             {
@@ -118,15 +118,15 @@ namespace edoc.edoc
 
 
 
-            sql = Helper.PrepareSql(sql, currentpage, int.Parse(hf_pagesize.Value), ref pagesize);
+            sql = Helper.PrepareSql(sql, currentpage, int.Parse(hf_pagesize.Value), ref total);
             DataSet ds = DBHelper.Instance.ExeDataSet(sql);
 
 
             sql = @" select count(*)  from v_docs where treeid=" + treeid;
 
-            pagesize = int.Parse(DBHelper.Instance.ExeScalar(sql).ToString());
+            total = int.Parse(DBHelper.Instance.ExeScalar(sql).ToString());
 
-            lbl_pagesize.Text = Helper.Pagination(pagesize,int.Parse(hf_pagesize.Value), currentpage, "?treeid=" + treeid + "&");
+            lbl_pagesize.Text = Helper.Pagination(total,int.Parse(hf_pagesize.Value), currentpage, "?treeid=" + treeid + "&");
 
 
             rpt_list.DataSource = ds;
@@ -175,20 +175,20 @@ namespace edoc.edoc
 
         public void InitBreadMenu()
         {
-            string selectfoldername = "0";
+            string selecttreeid = "0";
 
             if (_treeid != null)
-                selectfoldername = _treeid;
+                selecttreeid = _treeid;
 
-            string sql = " select  foldername, parentid as pid, id as treeid from v_folder where parentid=" + selectfoldername;
+            string sql = " select  foldername, parentid as pid, id as treeid from v_folder where parentid=" + selecttreeid;
 
-            sql = sql + "  select path from edoc_folder where id=" + selectfoldername;
+            sql = sql + "  select path from edoc_folder where id=" + selecttreeid;
 
             DataSet ds = DBHelper.Instance.ExeDataSet(sql);
 
 
 
-            if (selectfoldername == "0")
+            if (selecttreeid == "0")
             {
                 lbl_currentpath.Text = "  <a href=docs.aspx>总公司文档</a>";
             }
@@ -208,20 +208,20 @@ namespace edoc.edoc
 
                     string idlist = "-1" + path + "-1";
 
-                    string result1 = " <a href=docs.aspx>总公司文档</a> ";
-                    string sql2 = " select id,foldername   from  v_folder  where id in (" + idlist + ") order by id asc  ";
-                    DataSet ds2 = DBHelper.Instance.ExeDataSet(sql2);
+                    string breadcrumb = " <a href=docs.aspx>总公司文档</a> ";
+                    string pathSql = " select id,foldername   from  v_folder  where id in (" + idlist + ") order by id asc  ";
+                    DataSet pathDs = DBHelper.Instance.ExeDataSet(pathSql);
 
-                    for (int j = ds2.Tables[0].Rows.Count, k = 0; k < j; k++)
+                    for (int j = pathDs.Tables[0].Rows.Count, k = 0; k < j; k++)
                     {
 
-                        DataRow datarow = ds2.Tables[0].Rows[k];
+                        DataRow datarow = pathDs.Tables[0].Rows[k];
 
-                        result1 = result1 + " /  <a href=docs.aspx?treeid=" + datarow["id"].ToString() + ">" + HttpUtility.HtmlEncode(datarow["foldername"].ToString()) + "</a>    ";
+                        breadcrumb = breadcrumb + " /  <a href=docs.aspx?treeid=" + datarow["id"].ToString() + ">" + HttpUtility.HtmlEncode(datarow["foldername"].ToString()) + "</a>    ";
 
                     }
 
-                    lbl_currentpath.Text = lbl_currentpath.Text + result1;
+                    lbl_currentpath.Text = lbl_currentpath.Text + breadcrumb;
 
 
                    
@@ -248,8 +248,7 @@ namespace edoc.edoc
         public static void CreateTreeViewRecursive(TreeView tv, DataTable dataSource,
                                         int parentid, string url, int level)
         {
-            DataTable temp = new DataTable();
-            temp = dataSource.Copy();
+            DataTable temp = dataSource.Copy();
 
             CreateTreeViewRecursive(tv.Nodes, temp,
                                     parentid, "~/edoc/docs.aspx",level);

@@ -17,13 +17,13 @@ namespace edoc.edoc
         {
 
             string strSql = " insert into folder_comm(treeid,uid,username,adddate,point,comments) values(@treeid,@uid,@username,getdate(),@point,@comments) ";
-            System.Data.SqlClient.SqlParameter[] myParama ={ new System.Data.SqlClient.SqlParameter("@treeid",Request.QueryString["treeid"]),
+            System.Data.SqlClient.SqlParameter[] myParams ={ new System.Data.SqlClient.SqlParameter("@treeid",Request.QueryString["treeid"]),
                                             new System.Data.SqlClient.SqlParameter("@uid",UserHelper.GetUserId),
                                             new System.Data.SqlClient.SqlParameter("@username",UserHelper.GetUserName),
                                             new System.Data.SqlClient.SqlParameter("@point",txt_score.Text),
                                             new System.Data.SqlClient.SqlParameter("@comments",txt_comms.Text),
                                                            };
-            DBHelper.Instance.ExeNonquery(strSql, myParama);
+            DBHelper.Instance.ExeNonquery(strSql, myParams);
             Cache.Remove("foldercomm_treeid_" + Request.QueryString["treeid"]);
             Page.RegisterClientScriptBlock("close", "<script> alert('添加成功，系统将稍后显示'); var index = parent.layer.getFrameIndex(window.name);parent.layer.close(index); </script>");
         }

@@ -30,12 +30,12 @@ namespace edoc.edoc
 
             
                int nid = 0,pid = 0;
-                string str = @"
+                string sql = @"
         select Max(id) as next from  edoc_docs where treeid=" + treeid + " and isdelete=0 and (previewdocs is not null)  and id<" + docid + " " +
                @"
         select MIN(id) as prev  from  edoc_docs where treeid=" + treeid + " and isdelete=0 and (previewdocs is not null)  and id>" + docid + " ";
 
-                DataSet ds = DBHelper.Instance.ExeDataSet(str);
+                DataSet ds = DBHelper.Instance.ExeDataSet(sql);
                 if (ds.Tables[0].Rows[0][0].ToString() == "") nid = 0; else nid = int.Parse(ds.Tables[0].Rows[0][0].ToString());
                 if (ds.Tables[1].Rows[0][0].ToString() == "") pid = 0; else pid = int.Parse(ds.Tables[1].Rows[0][0].ToString());
 

@@ -20,9 +20,9 @@ namespace edoc.edoc
         protected void btn_add_Click(object sender, EventArgs e)
         {
             string strSql = " insert into edoc_folder (foldername,ParentID) values ('" + txt_foldername.Text.Replace("'", "''") + "',0); select SCOPE_IDENTITY() ";
-            object returndb = DBHelper.Instance.ExeScalar(strSql);
+            object folderid = DBHelper.Instance.ExeScalar(strSql);
             //更新path
-            DBHelper.Instance.ExeNonquery(" update edoc_folder set path='." + returndb + ".' where id=" + returndb + " ");
+            DBHelper.Instance.ExeNonquery(" update edoc_folder set path='." + folderid + ".' where id=" + folderid + " ");
             gv_list.DataBind();
         }
     }

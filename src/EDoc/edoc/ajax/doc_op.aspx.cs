@@ -43,9 +43,7 @@ namespace edoc.edoc.ajax
                     {
                         PageSecurity ps = new PageSecurity(int.Parse(treeid));
 
-                        bool maytreedesign = ps.MayDesignTree;
-
-                        if (maytreedesign == false)
+                        if (ps.MayDesignTree == false)
                             return;
                     }
                 }
