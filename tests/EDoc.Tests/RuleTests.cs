@@ -3,7 +3,7 @@ using Xunit;
 
 namespace EDoc.Tests;
 
-/// <summary>The rules, branches and error paths that the jobs rest on.</summary>
+/// <summary>The rules, branches and error paths that the screens rest on.</summary>
 [Collection("site")]
 public class RuleTests
 {

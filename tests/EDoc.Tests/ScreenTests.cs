@@ -3,16 +3,16 @@ using Xunit;
 
 namespace EDoc.Tests;
 
-/// <summary>One test for each job of JOBS.md, through the running site.</summary>
+/// <summary>One test for each screen and handler of the site, from its URL on the running site.</summary>
 [Collection("site")]
-public class JobTests
+public class ScreenTests
 {
     private readonly Site _site;
-    public JobTests(Site site) { _site = site; }
+    public ScreenTests(Site site) { _site = site; }
     private int Id(string name) => _site.Id[name];
 
     [Fact]
-    public void Job01_RootRedirectsToEdocAndOnToTheSignInOfTheSameSite()
+    public void RootRedirectsToEdocAndOnToTheSignInOfTheSameSite()
     {
         var b = new Browser(Site.Real);
         var r = b.Get("/");
@@ -25,7 +25,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_EdocScreensSendToLoginWhichSignsInAKnownName()
+    public void EdocScreensSendToLoginWhichSignsInAKnownName()
     {
         var b = new Browser(Site.Real);
         Assert.EndsWith("/login.aspx", b.Get("/edoc/docs.aspx").Headers.Location.OriginalString);
@@ -35,7 +35,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_DefaultListsTopFoldersWithTheirSubfolders()
+    public void DefaultListsTopFoldersWithTheirSubfolders()
     {
         string html = Browser.SignedIn("alice").Html("/edoc/default.aspx");
         Assert.Contains($"docs.aspx?treeid={Id("Projects")}\">Projects</a>", html);
@@ -48,7 +48,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_DocsShowsTreeBreadcrumbAndNewestDocumentsPaged()
+    public void DocsShowsTreeBreadcrumbAndNewestDocumentsPaged()
     {
         string html = Browser.SignedIn("alice").Html($"/edoc/docs.aspx?treeid={Id("Alpha")}");
         Assert.Contains($"<a href=docs.aspx?treeid={Id("Projects")}>Projects</a>", html);
@@ -65,7 +65,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_MyDocListsTheUsersDocumentsOfAType()
+    public void MyDocListsTheUsersDocumentsOfAType()
     {
         _site.Doc("Gamma", "alice", "plan.pdf", Site.Bytes("p"));
         _site.Doc("Gamma", "alice", "draw.dwg", Site.Bytes("d"));
@@ -79,7 +79,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_PictureGalleryShowsSubfoldersAndPreviews()
+    public void PictureGalleryShowsSubfoldersAndPreviews()
     {
         string html = Browser.SignedIn("alice").Html($"/edoc/picgallery.aspx?treeid={Id("Pictures")}");
         Assert.Contains("公司图片库", html);
@@ -91,7 +91,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_EdocMasterSendsSignedInUsersToTheVendorOnceExpired()
+    public void EdocMasterSendsSignedInUsersToTheVendorOnceExpired()
     {
         var r = Browser.SignedIn("admin", Site.Real).Get($"/edoc/docs.aspx?treeid={Id("Projects")}");
         Assert.Equal(HttpStatusCode.Found, r.StatusCode);
@@ -99,7 +99,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_OpSwitchesEditModeAndGoesBack()
+    public void OpSwitchesEditModeAndGoesBack()
     {
         var b = Browser.SignedIn("admin");
         string docs = $"/edoc/docs.aspx?treeid={Id("Gamma")}";
@@ -111,7 +111,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_NewPageAddsASubfolderUnderItsParentsPath()
+    public void NewPageAddsASubfolderUnderItsParentsPath()
     {
         var b = Browser.SignedIn("admin");
         string url = $"/edoc/NewPage.aspx?action=add&treeid={Id("Gamma")}";
@@ -122,7 +122,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_RootDocAddsAndDeletesTopFolders()
+    public void RootDocAddsAndDeletesTopFolders()
     {
         var b = new Browser();
         var r = b.Post("/edoc/rootdoc.aspx", b.Html("/edoc/rootdoc.aspx"), ("txt_foldername", "TopNew"), ("btn_add", "x"));
@@ -136,7 +136,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_UpdateDocKeepsTheOldVersionAndStoresTheNewFile()
+    public void UpdateDocKeepsTheOldVersionAndStoresTheNewFile()
     {
         int doc = _site.Doc("Gamma", "alice", "report.txt", Site.Bytes("version one"));
         var b = Browser.SignedIn("alice");
@@ -148,7 +148,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_ViewLogListsEarlierVersionsNewestFirstAndOpensThem()
+    public void ViewLogListsEarlierVersionsNewestFirstAndOpensThem()
     {
         int doc = _site.Doc("ByUser", "alice", "history.txt", Site.Bytes("now"));
         foreach (var (id, text) in new[] { (900001, "oldest"), (900002, "older") })
@@ -163,7 +163,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_ViewNoteShowsAndSavesTheNote()
+    public void ViewNoteShowsAndSavesTheNote()
     {
         int doc = _site.Doc("Gamma", "alice", "noted.txt", Site.Bytes("n"), note: "first note");
         var b = Browser.SignedIn("alice");
@@ -175,7 +175,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_DocOpDeletesAndRenamesADocumentAndDeletesACommentFromTheCommentList()
+    public void DocOpDeletesAndRenamesADocumentAndDeletesACommentFromTheCommentList()
     {
         int doc = _site.Doc("Gamma", "alice", "old-name.txt", Site.Bytes("x"));
         var alice = Browser.SignedIn("alice");
@@ -192,7 +192,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_FolderCommAddsACommentWithAScore()
+    public void FolderCommAddsACommentWithAScore()
     {
         var b = Browser.SignedIn("bob");
         string url = $"/edoc/folder_comm.aspx?treeid={Id("Beta")}";
@@ -201,7 +201,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_MoreCommentsListsNewestFirstPaged()
+    public void MoreCommentsListsNewestFirstPaged()
     {
         for (int i = 1; i <= 12; i++)
             Site.Exec("insert into folder_comm(treeid,uid,username,adddate,point,comments) values($1,$2,'Alice',now(),3,$3)", Id("Pics2021"), Id("alice"), $"comment{i:00}");
@@ -213,7 +213,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job17_FolderSecurityListsRightsAndOffersToAddOne()
+    public void FolderSecurityListsRightsAndOffersToAddOne()
     {
         string html = Browser.SignedIn("admin").Html($"/edoc/foldersecurity.aspx?treeid={Id("Written")}&roletype=1");
         Assert.Matches("<td>bob</td><td>user</td><td>读写Write</td>", html.Replace("\n", "").Replace("\t", ""));
@@ -221,7 +221,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job18_FolderSecurityAddGrantsEachNameOnce()
+    public void FolderSecurityAddGrantsEachNameOnce()
     {
         var b = Browser.SignedIn("admin");
         string url = $"/edoc/foldersecrityadd.aspx?treeid={Id("Beta")}&roletype=1";
@@ -231,7 +231,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job19_PopupSearchesUsersAndHandsTheChosenToTheOpener()
+    public void PopupSearchesUsersAndHandsTheChosenToTheOpener()
     {
         var b = Browser.SignedIn("admin");
         string page = b.Html("/edoc/popup.aspx?type=user");
@@ -244,7 +244,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job20_PreviewShowsThePictureWithPreviousAndNextLinks()
+    public void PreviewShowsThePictureWithPreviousAndNextLinks()
     {
         var b = Browser.SignedIn("alice");
         string middle = b.Html($"/edoc/preview.aspx?id={Id("pic2.jpg")}&treeid={Id("Pictures")}");
@@ -260,13 +260,13 @@ public class JobTests
     }
 
     [Fact]
-    public void Job21_PreviewImgServesThePreviewBytes()
+    public void PreviewImgServesThePreviewBytes()
     {
         Assert.Equal(Site.Bytes("preview pic3.jpg"), new Browser().Bytes($"/edoc/previewimg.ashx?id={Id("pic3.jpg")}"));
     }
 
     [Fact]
-    public void Job22_BinnServesTheDocumentAndCountsTheClick()
+    public void BinnServesTheDocumentAndCountsTheClick()
     {
         int doc = Id("doc01.txt");
         var r = Browser.SignedIn("admin").Get($"/edoc/binn.ashx?id={doc}&guid=g");
@@ -277,19 +277,19 @@ public class JobTests
     }
 
     [Fact]
-    public void Job23_DenyPageOpens()
+    public void DenyPageOpens()
     {
         Assert.Contains("Access denied", new Browser(Site.Real).Html("/deny.aspx"));
     }
 
     [Fact]
-    public void Job24_MoreListsTheSharedFolder()
+    public void MoreListsTheSharedFolder()
     {
         Assert.Contains("href=\"/qs/readme.txt\">readme.txt</a>", new Browser(Site.Real).Html("/more.aspx?path=/qs"));
     }
 
     [Fact]
-    public void Job25_AdminPageOpens()
+    public void AdminPageOpens()
     {
         Assert.Contains("EDoc 管理", new Browser(Site.Real).Html("/admin/_default.aspx"));
     }
